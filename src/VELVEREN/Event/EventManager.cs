@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace VELVEREN.Event
+{
+    public delegate void SFListenerSelector(IEventData eventData);
+
+    public class EventManager
+    {
+        /// <summary>
+        /// Static table shared by every scene; listeners stay until removed or cleared.
+        /// </summary>
+        public static Dictionary<int, List<SFListenerSelector>> dicHandler = new Dictionary<int, List<SFListenerSelector>>();
+
+        public static void AddEventListener(int eventCode, SFListenerSelector listher)
+        {
+            List<SFListenerSelector> handlers = null;
+            if (!dicHandler.ContainsKey(eventCode))
+            {
+                // The same listener may be added twice and is then called twice.
+                handlers = new List<SFListenerSelector>() { listher };
+                dicHandler.Add(eventCode, handlers);
+            }
+            else
+            {
+                handlers = dicHandler[eventCode];
+                handlers.Add(listher);
+            }
+        }
+
+        public static void RemoveEventTypeListener(int eventCode, SFListenerSelector listher)
+        {
+            if (!dicHandler.ContainsKey(eventCode))
+            {
+                return;
+            }
+
+            List<SFListenerSelector> handlers = dicHandler[eventCode];
+
+            // When only one handler is left the whole entry is dropped, whether or not it is the
+            // one given.
+            if (handlers.Count == 1)
+            {
+                dicHandler.Remove(eventCode);
+            }
+            else
+            {
+                handlers.Remove(listher);
+            }
+        }
+
+        /// <summary>
+        /// Removes one copy of the listener from every event id it is registered on.
+        /// </summary>
+        public static void RemoveEventListener(SFListenerSelector listener)
+        {
+            foreach (var item in dicHandler)
+            {
+                if (item.Value.Contains(listener))
+                {
+                    item.Value.Remove(listener);
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// 清除事件通知列表
+        /// </summary>
+        public static void ClearEventListener()
+        {
+            if (dicHandler != null)
+            {
+                dicHandler.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 分发事件
+        /// </summary>
+        public static void DispachEvent(int eventCode, IEventData eventData)
+        {
+            if (!dicHandler.ContainsKey(eventCode))
+            {
+                return;
+            }
+
+            List<SFListenerSelector> handlers = dicHandler[eventCode];
+            // Index loop over the live list; handlers added during a dispatch are also called this
+            // time.
+            for (int i = 0; i < handlers.Count; i++)
+            {
+                handlers[i](eventData);
+            }
+        }
+    }
+}
