@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Fungus;
+using VELVEREN.Event;
 
 public partial class GameManager : MonoBehaviour
 {
@@ -365,6 +366,11 @@ public partial class GameManager : MonoBehaviour
             case 31:
                 Flowchart.BroadcastFungusMessage("482胜利");
                 break;
+        }
+        if (isStory)
+        {
+            EventManager.DispachEvent(EventCode.EVENT_BATTLE, new EventPanelDto { Receiver = "Story", Action = battlecheck() ? "成功" : "失败" });
+            isStory = false;
         }
         // Clears all battle mode flags after the messages are sent, so the next fight starts as a
         // normal fight unless set again.

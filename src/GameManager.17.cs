@@ -449,6 +449,11 @@ public partial class GameManager : MonoBehaviour
         string xg="<color="+saveData.Equip[index].Rarity+">"+saveData.Equip[index].Name+"</color>";
         return xg;
     }
+    public string NpcColorName(string npcName)
+    {
+        int index = WhatNpc(npcName);
+        return index < 0 ? npcName : "<color=" + saveData.Npc[index].Rarity + ">" + npcName + "</color>";
+    }
     private string cbname(string bookName)
     {
         string xg="<color="+gameData.Book[WhatBook(bookName)].Rarity+">"+bookName+"</color>";

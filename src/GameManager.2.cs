@@ -9,7 +9,6 @@ using cn.bmob.io;
 using cn.bmob.response;
 using cn.bmob.http;
 using cn.bmob.exception;
-using cn.bmob.json;
 
 public partial class GameManager : MonoBehaviour
 {

@@ -244,7 +244,7 @@ public partial class GameManager : MonoBehaviour
         }
         npcname = who;
     }
-    void MessageShow(string a)
+    public void MessageShow(string a)
     {
         GameObject obj = (GameObject)Resources.Load("Message", typeof(GameObject));
         GameObject OBJ = Instantiate(obj, GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using Fungus;
@@ -723,6 +722,16 @@ public partial class GameManager : MonoBehaviour
 
         }
 
+    }
+    /// <summary>
+    /// Fights the NPC of that name; StoryPanel starts its battles here and hears the result from
+    /// BattleQuit.
+    /// </summary>
+    public void BattleAction(string name)
+    {
+        npcname = WhatNpc(name);
+        isStory = true;
+        BattleAction();
     }
     void QuitShaoLin()
     {

@@ -337,6 +337,15 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Pays a bundled story level's Exp and Money once all its targets are beaten.
+    /// </summary>
+    public void CompleteStory(Maps map)
+    {
+        AddExp(map.Exp);
+        AddMoney(map.Money);
+        InfoShow("完成关卡：" + map.Name);
+    }
     private void AddExp(int a)
     {
         saveData.Character.Exp += a;

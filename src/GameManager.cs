@@ -10,15 +10,9 @@ using cn.bmob.io;
 using cn.bmob.tools;
 using cn.bmob.http;
 using cn.bmob.response;
-using cn.bmob.config;
-using cn.bmob.response.check;
 using cn.bmob.exception;
 using LitJson;
 using Fungus;
-using UIDynamicList;
-using CampfireStudios.DistributedLoot;
-using Lean.Touch;
-using BooleanExpressionEvaluator;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using System.Net.NetworkInformation;
@@ -96,6 +90,7 @@ public partial class GameManager : MonoBehaviour
     //互动面板
     public GameObject PanelInterect;
     private int npcname;
+    private bool isStory;
     //房屋
     public GameObject PanelHouse;
     public GameObject PanelMove;
@@ -108,7 +103,7 @@ public partial class GameManager : MonoBehaviour
     //对话相关
     public Flowchart MainFlowChart;
     public Flowchart NextFlowChart;
-    public Character m_player;
+    public Fungus.Character m_player;
     //奖励
     public GameObject PanelReward;
     public GameObject PanelMask;
@@ -124,6 +119,9 @@ public partial class GameManager : MonoBehaviour
     private string interectname;
     private CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[] startstats = new CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[13];
     #endregion
+
+    private static Dictionary<string, int> aqx;
+    private static Dictionary<string, int> aqo;
 
     #region 字库
 
@@ -151,7 +149,7 @@ public partial class GameManager : MonoBehaviour
     private int giftnum;
     protected int battletimes = 0;
     protected int fojingnum = 0;
-    public Character GongJu;
+    public Fungus.Character GongJu;
     private string SceneName;
     #endregion
 
