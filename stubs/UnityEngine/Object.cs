@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        internal Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
@@ -394,6 +394,7 @@ namespace UnityEngine
         internal static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject copy = CopyObject(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (Component c in map.Values.OfType<Component>())
                 foreach (FieldInfo f in Fields(c.GetType()))
                     if (f.GetValue(c) is Object v && map.TryGetValue(v, out Object mapped)) f.SetValue(c, mapped);
@@ -454,7 +455,7 @@ namespace UnityEngine
             }
         }
 
-        internal static MethodInfo FindMethod(Type type, string name, int argCount)
+        public static MethodInfo FindMethod(Type type, string name, int argCount)
         {
             for (Type t = type; t != null; t = t.BaseType)
             {
