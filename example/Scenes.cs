@@ -74,12 +74,14 @@ public static class Scenes
         return blank.gameObject.AddComponent(t);
     }
 
-    /// <summary>Panels, dialogs and prefabs start hidden, as they were in the scene.</summary>
+    private static readonly string[] Hidden = { "HerbCard", "ShowCard", "RandomCard", "Total", "Box", "BattleEnd", "consolePrefab" };
+
+    /// <summary>Panels, dialogs, pop-ups and prefabs start hidden, as they were in the scene.</summary>
     private static Transform Blank(string name, Transform parent)
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent);
-        if (name.ToLower().Contains("panel") || name.StartsWith("Dialog") || name.EndsWith("Prefab")) go.SetActive(false);
+        if (name.ToLower().Contains("panel") || name.StartsWith("Dialog") || Hidden.Contains(name)) go.SetActive(false);
         return go.transform;
     }
 }
