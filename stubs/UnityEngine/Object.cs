@@ -298,7 +298,7 @@ namespace UnityEngine
         public static void Reset()
         {
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); keysUp.Clear();
-            frameCount = 0; pendingScene = null; QuitRequested = false;
+            frameCount = 0; pendingScene = null; QuitRequested = false; SceneBuilder = null;
             Time.time = 0f; Time.deltaTime = 0f;
         }
 
