@@ -280,7 +280,8 @@ namespace cn.bmob.api
             JsonObject store = Load();
             JsonObject row = Row(data);
             row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
-            row["createdAt"] = row["updatedAt"] = Now();
+            row["createdAt"] = Now();
+            row["updatedAt"] = Now();
             Table(store, tablename).Add(row);
             Save(store);
             callback(new CreateCallbackData { objectId = row["objectId"].ToString(), createdAt = row["createdAt"].ToString() }, null);
@@ -304,7 +305,8 @@ namespace cn.bmob.api
             JsonObject row = Row(user);
             row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
             row["sessionToken"] = Guid.NewGuid().ToString("N");
-            row["createdAt"] = row["updatedAt"] = Now();
+            row["createdAt"] = Now();
+            row["updatedAt"] = Now();
             Table(store, "_User").Add(row);
             Save(store);
             user.readFields(new BmobInput(row));
