@@ -72,9 +72,10 @@ public class StartTests : GameTest
         Npc chief = Save.Npc.Single(n => n.Name == "老村长");
         chief.Feeling = 42;
         chief.Attack = 1;
-        Save.Mission[0].Step = 2;
-        Save.Mission[0].State = "进行中";
-        Save.Mission[0].Kind = "旧";
+        Mission first = Save.Mission.Single(m => m.Name == "初来乍到");
+        first.Step = 2;
+        first.State = "进行中";
+        first.Kind = "旧";
         Save.Skill[0].Use = 7;
         Save.Skill[0].Level = 2;
         Save.Skill[0].Effect = "旧";
@@ -84,7 +85,8 @@ public class StartTests : GameTest
         chief = Save.Npc.Single(n => n.Name == "老村长");
         Assert.Equal(42, chief.Feeling);
         Assert.Equal(30, chief.Attack);
-        Assert.Equal(new[] { "2", "进行中", "主线" }, new[] { "" + Save.Mission[0].Step, Save.Mission[0].State, Save.Mission[0].Kind });
+        first = Save.Mission.Single(m => m.Name == "初来乍到");
+        Assert.Equal(new[] { "2", "进行中", "主线任务" }, new[] { "" + first.Step, first.State, first.Kind });
         Assert.Equal(new[] { "7", "2", "基础拳法" }, new[] { "" + Save.Skill[0].Use, "" + Save.Skill[0].Level, Save.Skill[0].Effect });
     }
 
@@ -94,7 +96,7 @@ public class StartTests : GameTest
         NewGame();
         Assert.Equal(new[] { "李游乐" }, SceneEntries());
         Do("call BackScene");
-        Assert.Equal(new[] { "木屋", "老村长", "李小渔", "木头人", "杂货商" }, SceneEntries());
+        Assert.Equal(new[] { "木屋", "老村长", "李小渔", "木头人", "赤脚医生" }, SceneEntries());
         Do("call BackScene", "call BackScene");
         Assert.Equal("已到达最顶层地图！", Info());
         Do("click Canvas/SceneContent/少林寺/#1/#0", "click Canvas/SceneContent/少林外门/#1/#0");
