@@ -672,8 +672,12 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Exp needed to rise from this level: 100 × level², so level 1 needs 100 and level 10 needs
+    /// 10000.
+    /// </summary>
     public int ExpNeed(int level)
     {
-        return 0;
+        return 100 * level * level;
     }
 }

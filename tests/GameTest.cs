@@ -22,6 +22,12 @@ public abstract class GameTest : Fresh
         return toasts.childCount == 0 ? null : toasts.GetChild(toasts.childCount - 1).GetChild(0).GetComponent<Text>().text;
     }
 
+    /// <summary>A private field of the GameManager, for state that no text shows.</summary>
+    protected static T Field<T>(string name)
+    {
+        return (T)typeof(GameManager).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Manager);
+    }
+
     protected static string TextAt(string path) { return Host.Find(path).GetComponent<Text>().text; }
 
     /// <summary>A new character named <paramref name="name"/>, standing in 木屋 as the opening flow leaves it.</summary>

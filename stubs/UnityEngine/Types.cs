@@ -197,11 +197,11 @@ namespace UnityEngine
             string key = systemTypeInstance.FullName + ":" + path;
             if (!assets.TryGetValue(key, out Object asset))
             {
-                if (systemTypeInstance == typeof(GameObject))
+                if (systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance))
                 {
                     var go = new GameObject(path) { isAsset = true };
                     Engine.roots.Remove(go);
-                    asset = go;
+                    asset = systemTypeInstance == typeof(GameObject) ? go : go.AddComponent(systemTypeInstance);
                 }
                 else
                 {
