@@ -31,6 +31,7 @@ public static class Scenes
             var story = storyObject.AddComponent<StoryPanel>();
             Wire(manager, canvas, manager, story);
             Wire(story, storyObject.transform, manager, story);
+            manager.ProgressBar.AddComponent<TextAnim>().speed = 0.2f;
             for (int i = 0; i < 9; i++)
                 Blank("Grid" + i, story.mapTrans).gameObject.AddComponent<Button>();
             managerObject.SetActive(true);
@@ -74,7 +75,7 @@ public static class Scenes
         return blank.gameObject.AddComponent(t);
     }
 
-    private static readonly string[] Hidden = { "HerbCard", "ShowCard", "RandomCard", "Total", "Box", "BattleEnd", "consolePrefab" };
+    private static readonly string[] Hidden = { "HerbCard", "ShowCard", "RandomCard", "Total", "Box", "BattleEnd", "consolePrefab", "ProgressBar" };
 
     /// <summary>Panels, dialogs, pop-ups and prefabs start hidden, as they were in the scene.</summary>
     private static Transform Blank(string name, Transform parent)
