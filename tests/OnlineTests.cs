@@ -214,6 +214,6 @@ public class OnlineTests : GameTest
         Do("type Canvas/userinput 大侠", "call BmobUpdate");
         GameUser user = null;
         Manager.MainCamera.GetComponent<BmobUnity>().Login<GameUser>("xiaoxia", "123456", (r, e) => user = r);
-        Assert.Equal(new object[] { "大侠", "100", "123456", "0" }, new object[] { user.name, user.money.ToString(), user.mima, user.isblock });
+        Assert.Equal(new object[] { "大侠", "1000", "123456", "0" }, new object[] { user.name, user.money.ToString(), user.mima, user.isblock });
     }
 }
