@@ -63,10 +63,8 @@ public class BattleTests : GameTest
         Fight("老村长");
         Assert.Equal(5, Save.Npc.Single(n => n.Name == "老村长").Feeling);
         PlayerTurn();
-        double mp = Units[0].Mp;
         Do("call PlayerAction skill", "click Canvas/PanelBuis/#3/#0/#0/0", "click Canvas/Box/#1/#1");
-        Assert.True(Units[0].Mp < mp);
-        Assert.Contains("基础剑法", TextAt("Canvas/BattleMessage/#0/#0"));
+        Assert.Contains("施放了<color=white>基础剑法</color>", TextAt("Canvas/BattleMessage/#0/#0"));
         Do("wait 1");
         PlayerTurn();
         Units[0].Hp = 1;

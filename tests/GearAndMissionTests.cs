@@ -53,7 +53,7 @@ public class GearAndMissionTests : GameTest
         Assert.Equal(0, Save.Character.Point);
         Assert.Equal("基础剑法", Save.Skill.Single().Name);
         float scale = (149 - Save.Character.Smart) / 100f;
-        Assert.Equal(new[] { (int)(20 * scale), (int)(40 * scale), (int)(80 * scale) }, Save.Skill[0].Needuse);
+        Assert.Equal(new[] { (int)(20 * scale), (int)(40 * scale), (int)(80 * scale), (int)(160 * scale) }, Save.Skill[0].Needuse);
         Do("click Canvas/Books0/#1/#0/0/#3");
         Assert.Equal("秘籍已达到最高等级！", Info());
         Do("call OpenPanel skill", "call CreateItem 刀剑", "click Canvas/Skills1/#1/#0/0/#3");

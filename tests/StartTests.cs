@@ -87,7 +87,7 @@ public class StartTests : GameTest
         Assert.Equal(30, chief.Attack);
         first = Save.Mission.Single(m => m.Name == "初来乍到");
         Assert.Equal(new[] { "2", "进行中", "主线任务" }, new[] { "" + first.Step, first.State, first.Kind });
-        Assert.Equal(new[] { "7", "2", "基础拳法" }, new[] { "" + Save.Skill[0].Use, "" + Save.Skill[0].Level, Save.Skill[0].Effect });
+        Assert.Equal(new[] { "7", "2", "武功：太祖长拳" }, new[] { "" + Save.Skill[0].Use, "" + Save.Skill[0].Level, Save.Skill[0].Effect });
     }
 
     [Fact]
