@@ -53,7 +53,7 @@ public static class Host
                 case "call": Call(args[0], args.Skip(1).ToArray()); break;
                 case "click": Find(args[0]).GetComponent<Button>().onClick.Invoke(); break;
                 case "type": Find(args[0]).GetComponent<InputField>().text = args.Length > 1 ? args[1] : ""; break;
-                case "set": Set(Find(args[0]), args[1]); break;
+                case "set": Set(Find(args[0]), args[1], args.Length > 2 ? args[2] : null); break;
                 case "var": Find(args[0]).GetComponent<Flowchart>().SetStringVariable(args[1], args[2]); break;
                 case "open": Find(args[0]).SetActive(true); break;
                 case "close": Find(args[0]).SetActive(false); break;
@@ -114,10 +114,15 @@ public static class Host
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 
-    private static void Set(GameObject go, string value)
+    /// <summary>A dropdown also takes the label of the chosen option, which the scene's option list held.</summary>
+    private static void Set(GameObject go, string value, string label)
     {
         if (go.GetComponentsInChildren<Slider>().FirstOrDefault() is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
-        else if (go.GetComponentsInChildren<Dropdown>().FirstOrDefault() is Dropdown d) d.value = int.Parse(value);
+        else if (go.GetComponentsInChildren<Dropdown>().FirstOrDefault() is Dropdown d)
+        {
+            d.value = int.Parse(value);
+            if (label != null) d.captionText.text = label;
+        }
         else go.GetComponent<Toggle>().isOn = bool.Parse(value);
     }
 

@@ -28,6 +28,12 @@ public abstract class GameTest : Fresh
         return (T)typeof(GameManager).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Manager);
     }
 
+    /// <summary>Every pop-up message still shown, oldest first.</summary>
+    protected static string[] Toasts()
+    {
+        return GameObject.Find("Canvas/HomeScreen/Info").transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<Text>().text).ToArray();
+    }
+
     protected static string TextAt(string path) { return Host.Find(path).GetComponent<Text>().text; }
 
     /// <summary>A new character named <paramref name="name"/>, standing in 木屋 as the opening flow leaves it.</summary>
