@@ -134,7 +134,7 @@ public static class Host
         foreach (string part in parts.Skip(1))
         {
             if (t == null) break;
-            t = part.StartsWith("#") ? t.Cast<Transform>().ElementAtOrDefault(int.Parse(part.Substring(1)))
+            t = part.StartsWith("#") ? t.GetChild(int.Parse(part.Substring(1)))
                 : t.Cast<Transform>().FirstOrDefault(c => c.name == part);
         }
         if (t == null) throw new ArgumentException("nothing at " + path);

@@ -469,7 +469,7 @@ namespace UnityEngine
         /// <summary>Prints an exception as Unity's console does; the frame goes on.</summary>
         public static void Report(Exception e)
         {
-            string where = e.StackTrace; //DEBUG
+            string where = (e.StackTrace ?? "").Split('\n').FirstOrDefault()?.Trim();
             Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + (string.IsNullOrEmpty(where) ? "" : " (" + where + ")"));
         }
     }
