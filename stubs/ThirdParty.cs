@@ -12,8 +12,10 @@ namespace Together
         public static Action<string, string, bool> AdCloseCallback;
         public static Action<string, string> AdClickCallback;
 
-        public static void Initialize(string appid) { UnityEngine.Debug.Log("TGSDK: no ad network here (" + appid + ")"); }
-        public static void PreloadAd() { }
+        private static string appId;
+
+        public static void Initialize(string appid) { appId = appid; }
+        public static void PreloadAd() { UnityEngine.Debug.Log("TGSDK: no ad network here, nothing to preload for " + appId); }
         public static bool CouldShowAd(string scene) { return false; }
         public static void ShowAd(string scene) { UnityEngine.Debug.Log("TGSDK: no ad to show for " + scene); }
     }

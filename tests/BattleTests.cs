@@ -57,7 +57,7 @@ public class BattleTests : GameTest
     [Fact]
     public void SkillsAndPillsAreUsedInBattle()
     {
-        Do("var Canvas/NextFlowChart Num 3", "var Canvas/NextFlowChart Name 小还丹", "call FlowItem");
+        Give("小还丹", 3);
         Do("var Canvas/NextFlowChart Name 基础剑法", "call FlowSkill");
         Save.Character.Skill.Add(0);
         Fight("老村长");

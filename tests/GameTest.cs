@@ -42,6 +42,14 @@ public abstract class GameTest : Fresh
         Do("call StartGame", "type Canvas/PanelStart/#4 " + name, "call StartName", "call StartConfim 1", "call MapConfim 木屋");
     }
 
+    /// <summary>Gives items as a flowchart does, through FlowItem.</summary>
+    protected static void Give(string item, int num)
+    {
+        Do("var Canvas/NextFlowChart Num " + num, "var Canvas/NextFlowChart Name " + item, "call FlowItem");
+    }
+
+    protected static int Count(string item) { return Save.Item.Where(i => i.Name == item).Sum(i => i.Num); }
+
     protected static string[] SceneEntries()
     {
         return Host.Find("Canvas/SceneContent").transform.Cast<Transform>().Select(t => t.name).ToArray();

@@ -38,7 +38,7 @@ public class PeopleAndPanelTests : GameTest
     [Fact]
     public void GiftsStealingAndTalk()
     {
-        Do("var Canvas/NextFlowChart Num 2", "var Canvas/NextFlowChart Name 玫瑰", "call FlowItem");
+        Give("玫瑰", 2);
         Meet("李小渔");
         Do("call InterectAction gift", "click Canvas/PanelUis/#3/#1/#0/#0", "click Canvas/Box/#1/#1");
         Assert.Equal(10, Save.Npc.Single(n => n.Name == "李小渔").Feeling);
@@ -73,7 +73,7 @@ public class PeopleAndPanelTests : GameTest
         Save.Character.Exp = 1000000;
         Do("call CharacterUpgrade");
         Assert.Equal("已到达现版本等级上限！", Info());
-        Do("var Canvas/NextFlowChart Num 5", "var Canvas/NextFlowChart Name 小还丹", "call FlowItem");
+        Give("小还丹", 5);
         Do("call OpenPanel item", "call CreateItem 杂项");
         Assert.Equal(new[] { "0" }, Manager.Items[1].transform.GetChild(1).GetChild(0).Cast<Transform>().Select(t => t.name));
         Do("call CreateItem 消耗品");

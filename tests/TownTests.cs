@@ -8,13 +8,6 @@ public class TownTests : GameTest
 {
     public TownTests() { NewGame(); }
 
-    private static void Give(string item, int num)
-    {
-        Do("var Canvas/NextFlowChart Num " + num, "var Canvas/NextFlowChart Name " + item, "call FlowItem");
-    }
-
-    private static int Count(string item) { return Save.Item.Where(i => i.Name == item).Sum(i => i.Num); }
-
     [Fact]
     public void IdleWorkRunsOnCards()
     {
