@@ -730,8 +730,9 @@ public partial class GameManager : MonoBehaviour
     public void BattleAction(string name)
     {
         npcname = WhatNpc(name);
-        isStory = true;
         BattleAction();
+        // Only a fight that opened reports back; an object refused above does not.
+        isStory = PanelBattle.activeSelf;
     }
     void QuitShaoLin()
     {
