@@ -32,6 +32,7 @@ public static class Scenes
             Wire(manager, canvas, manager, story);
             Wire(story, storyObject.transform, manager, story);
             manager.ProgressBar.AddComponent<TextAnim>().speed = 0.2f;
+            for (int i = 7; i <= 10; i++) manager.PanelMarket.transform.GetChild(i).gameObject.SetActive(false); // the market's dialogs
             for (int i = 0; i < 9; i++)
                 Blank("Grid" + i, story.mapTrans).gameObject.AddComponent<Button>();
             managerObject.SetActive(true);
