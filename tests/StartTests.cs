@@ -36,6 +36,7 @@ public class StartTests : GameTest
         Do("type Canvas/PanelStart/#4 孙笑川", "call StartName", "call StartConfim 0");
         string hp = Host.Find("Canvas/PanelStart/#5/#1/#0/#1").GetComponent<UnityEngine.UI.InputField>().text;
         Assert.Equal("孙笑川", Save.Character.Name);
+        Assert.Equal("孙笑川", Manager.m_player.GetStandardText());
         Assert.Equal(1000 + 80000, Save.Character.Money);
         Assert.Equal(double.Parse(hp), Save.Character.Hplimit);
         Assert.Equal(6, Save.SaveNum.Count);
