@@ -95,15 +95,14 @@ public static class Host
     /// <summary>Calls a handler of the scene's scripts by name, whatever its access, as a button or a flowchart would.</summary>
     private static void Call(string name, string[] args)
     {
-        foreach (GameObject go in Engine.Roots.SelectMany(r => Tree(r.transform)).Select(t => t.gameObject))
-            foreach (MonoBehaviour script in go.GetComponentsInChildren<MonoBehaviour>().Where(s => s.gameObject == go && s.GetType().Assembly == typeof(GameManager).Assembly))
-            {
-                MethodInfo m = Engine.FindMethod(script.GetType(), name, args.Length);
-                if (m == null) continue;
-                ParameterInfo[] ps = m.GetParameters();
-                m.Invoke(script, ps.Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
-                return;
-            }
+        foreach (MonoBehaviour script in Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).Where(s => s.GetType().Assembly == typeof(GameManager).Assembly))
+        {
+            MethodInfo m = Engine.FindMethod(script.GetType(), name, args.Length);
+            if (m == null) continue;
+            ParameterInfo[] ps = m.GetParameters();
+            m.Invoke(script, ps.Select((p, i) => Convert(args[i], p.ParameterType)).ToArray());
+            return;
+        }
         Console.WriteLine("no handler " + name + " with " + args.Length + " arguments");
     }
 
@@ -139,11 +138,6 @@ public static class Host
         }
         if (t == null) throw new ArgumentException("nothing at " + path);
         return t.gameObject;
-    }
-
-    private static IEnumerable<Transform> Tree(Transform t)
-    {
-        return new[] { t }.Concat(t.Cast<Transform>().SelectMany(Tree));
     }
 
     private static string PathOf(Transform t)
