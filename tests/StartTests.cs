@@ -19,10 +19,13 @@ public class StartTests : GameTest
     [Fact]
     public void TipsSwitchAndQuitEndsTheProgram()
     {
+        var start = Host.Find("StartManager").GetComponent<StartManager>();
+        FieldInfo times = typeof(StartManager).GetField("times", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.StartsWith("提示：", TextAt("Canvas/Tips"));
         Do("wait 4.9");
-        Assert.Equal(0, Host.Find("Canvas/Tips").transform.childCount);
-        string tip = TextAt("Canvas/Tips");
-        Assert.StartsWith("提示：", tip);
+        Assert.InRange((float)times.GetValue(start), 4.9f, 5f);
+        Do("wait 0.1");
+        Assert.InRange((float)times.GetValue(start), 0f, 0.11f);
         Do("call QuitGame");
         Assert.True(Engine.QuitRequested);
     }
