@@ -51,7 +51,8 @@ public static class Host
             switch (words[0])
             {
                 case "call": Call(args[0], args.Skip(1).ToArray()); break;
-                case "click": Find(args[0]).GetComponent<Button>().onClick.Invoke(); break;
+                case "flow": Flow(Find(args[0]).GetComponent<Flowchart>(), args[1], args.Skip(2).ToArray()); break;
+                case "click": Click(Find(args[0]), args[0]); break;
                 case "type": Find(args[0]).GetComponent<InputField>().text = args.Length > 1 ? args[1] : ""; break;
                 case "set": Set(Find(args[0]), args[1], args.Length > 2 ? args[2] : null); break;
                 case "var": Find(args[0]).GetComponent<Flowchart>().SetStringVariable(args[1], args[2]); break;
@@ -60,7 +61,7 @@ public static class Host
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0])); break;
                 case "wait": Wait(float.Parse(args[0], CultureInfo.InvariantCulture)); break;
                 case "show": Show(Find(args[0]).transform, ""); break;
-                default: Console.WriteLine("unknown command: " + words[0] + " (call, click, type, set, var, open, close, key, wait, show)"); break;
+                default: Console.WriteLine("unknown command: " + words[0] + " (call, flow, click, type, set, var, open, close, key, wait, show)"); break;
             }
         }
         catch (Exception e)
@@ -104,6 +105,21 @@ public static class Host
             return;
         }
         Console.WriteLine("no handler " + name + " with " + args.Length + " arguments");
+    }
+
+    /// <summary>Calls a handler as the chart's Call Method: it runs inside that chart's executing block.</summary>
+    private static void Flow(Flowchart chart, string name, string[] args)
+    {
+        chart.Executing = true;
+        try { Call(name, args); }
+        finally { chart.Executing = false; }
+    }
+
+    /// <summary>Clicks a button that is shown; a hidden one can't be clicked, as on a screen.</summary>
+    private static void Click(GameObject go, string path)
+    {
+        if (go.activeInHierarchy) go.GetComponent<Button>().onClick.Invoke();
+        else Console.WriteLine("not shown, can't be clicked: " + path);
     }
 
     private static object Convert(string value, Type type)

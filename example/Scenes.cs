@@ -31,6 +31,11 @@ public static class Scenes
             var story = storyObject.AddComponent<StoryPanel>();
             Wire(manager, canvas, manager, story);
             Wire(story, storyObject.transform, manager, story);
+            foreach (Fungus.Flowchart chart in new[] { manager.MainFlowChart, manager.NextFlowChart })
+            {
+                chart.SetStringVariable("Num", "0"); // slot 0, the number
+                chart.SetStringVariable("Name", ""); // slot 1, the name
+            }
             manager.ProgressBar.AddComponent<TextAnim>().speed = 0.2f;
             for (int i = 7; i <= 10; i++) manager.PanelMarket.transform.GetChild(i).gameObject.SetActive(false); // the market's dialogs
             for (int i = 0; i < 9; i++)

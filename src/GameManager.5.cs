@@ -397,7 +397,7 @@ public partial class GameManager : MonoBehaviour
                 }
                 break;
         }
-        AddItem(gameData.Item[int.Parse(a.name)].Name, 0);
+        AddItem(gameData.Item[int.Parse(a.name)].Name, -1);
         MessageShow("你赠送了" + ciname(gameData.Item[int.Parse(a.name)].Name));
         ShowUI();
     }

@@ -71,6 +71,7 @@ public class StoryPanel : MonoBehaviour
             // NowId is the content index stored by ActionBattle when the fight started, so the win
             // is credited to that character on the current cell.
             GetNowMapGrid().Content[NowId].IsSuccess = true;
+            UpdateMap();
             UpdateMessage("战胜了" + GetNowMapGrid().Content[NowId].Name);
             // Example: with 3 battle targets, the third win gives 3/3, ends the level and hides
             // the panel.

@@ -1,5 +1,7 @@
 // Stand-in for the Fungus narrative engine. Its flowcharts are scene content and are not written
-// here: no block ever runs, and a broadcast message is only printed.
+// here: no block of their own runs, a handler that a block would call runs inside that chart's
+// executing block when the host calls it as the chart's Call Method, and a broadcast message is
+// only printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,7 +28,10 @@ namespace Fungus
             else v.Value = value;
         }
 
-        public bool HasExecutingBlocks() { return false; }
+        /// <summary>True while the host calls a handler as this chart's Call Method.</summary>
+        public bool Executing { get; set; }
+
+        public bool HasExecutingBlocks() { return Executing; }
 
         public static void BroadcastFungusMessage(string messageName) { Console.WriteLine("Fungus message: " + messageName); }
     }

@@ -39,7 +39,8 @@ public abstract class GameTest : Fresh
     /// <summary>A new character named <paramref name="name"/>, standing in 木屋 as the opening flow leaves it.</summary>
     protected static void NewGame(string name = "阿飞")
     {
-        Do("call StartGame", "type Canvas/PanelStart/#4 " + name, "call StartName", "call StartConfim 1", "call MapConfim 木屋");
+        Do("call StartGame", "type Canvas/PanelStart/#4 " + name, "call StartName", "call StartConfim 1",
+            "var Canvas/MainFlowChart Name 游戏跳过结束", "flow Canvas/MainFlowChart FlowEnd");
     }
 
     /// <summary>Gives items as a flowchart does, through FlowItem.</summary>

@@ -11,12 +11,11 @@ public class MiniGameTests : GameTest
     [Fact]
     public void MarketBuysIntoTheDepotSellsAndGrowsIt()
     {
-        Do("call AddTime 32", "call OpenMarket", "call MarketDetail");
+        Save.Character.Money = 100000;
+        Do("call OpenMarket", "call MarketDetail");
         Assert.NotEqual("", TextAt("Canvas/PanelMarket/#7/#2"));
         Do("click Canvas/MarketGoods/#0/#0/Market0", "call MarketPurchase");
         Assert.Equal("请选择购买数量！", Info());
-        Save.Character.Money = 100000;
-        Do("click Canvas/MarketGoods/#0/#0/Market0");
         int price = Save.MarketGoods[0].Num, money = Save.Character.Money;
         Do("set Canvas/PanelMarket/#9/#1/#0 2", "call MarketShow", "call MarketPurchase");
         Assert.Equal(money - 2 * price, Save.Character.Money);
@@ -95,7 +94,7 @@ public class MiniGameTests : GameTest
     [Fact]
     public void SignInPaysOncePerDayInOrder()
     {
-        Do("call QianDaoOpen");
+        Do("open Canvas/PanelQianDao", "call QianDaoOpen");
         Assert.Equal(7, Manager.PanelQianDao.transform.childCount);
         int money = Save.Character.Money;
         Do("click Canvas/PanelQianDao/0");
@@ -122,7 +121,7 @@ public class MiniGameTests : GameTest
         Transform rewards = Manager.PanelTreasure.transform.GetChild(1).GetChild(2).GetChild(0);
         Assert.Equal("金钱", rewards.GetChild(0).name);
         int money = Save.Character.Money + int.Parse(rewards.GetChild(0).GetChild(1).name);
-        Do("click Canvas/PanelTreasure/#1/#2/#0/#0");
+        Do("open Canvas/PanelTreasure/#1", "click Canvas/PanelTreasure/#1/#2/#0/#0");
         Assert.Equal(money, Save.Character.Money);
         Do("call BuyCards 0");
         Assert.Equal("金钱不足！", Info());

@@ -107,7 +107,10 @@ public class OnlineTests : GameTest
         Do("type Canvas/chatinput 第三句", "call BmobChatConfim");
         Assert.StartsWith("聊天时间冷却中，还有9.9", Info());
         Transform list = Host.Find("Canvas/PanelChat/#3/#0/#0").transform;
-        Assert.Equal(new[] { "再会", "大家好" }, list.Cast<Transform>().Select(t => t.GetComponent<Text>().text.Split('：')[1]).OrderBy(x => x));
+        Assert.Equal(new[] { "大家好", "再会" }, list.Cast<Transform>().Select(t => t.GetComponent<Text>().text.Split('：')[1]));
+        for (int i = 3; i <= 12; i++) Do("type Canvas/chatinput 第" + i + "句", "wait 10", "call BmobChatConfim");
+        Assert.Equal(10, list.childCount);
+        Assert.Equal(new[] { "第3句", "第12句" }, new[] { list.GetChild(0), list.GetChild(9) }.Select(t => t.GetComponent<Text>().text.Split('：')[1]));
         EditStore(s => Row(s, "_User", "username", "xiaoxia")["isblock"] = "2");
         Do("call BackStart", "call StartGame", "call SaveQuick");
         LogIn();

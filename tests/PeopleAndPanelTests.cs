@@ -45,8 +45,9 @@ public class PeopleAndPanelTests : GameTest
         Meet("老村长");
         Do("click Canvas/PanelUis/#3/#1/#0/#0", "click Canvas/Box/#1/#1");
         Assert.Equal(13, Save.Npc.Single(n => n.Name == "老村长").Feeling);
-        Do("call InterectAction steal", "click Canvas/PanelUis/#3/#1/#0/#0");
-        for (int i = 0; i < 20 && Save.Npc.Single(n => n.Name == "老村长").Item.Count > 0; i++) Do("click Canvas/Box/#1/#1");
+        Assert.Equal(0, Count("玫瑰"));
+        Do("call InterectAction steal");
+        for (int i = 0; i < 20 && Save.Npc.Single(n => n.Name == "老村长").Item.Count > 0; i++) Do("click Canvas/PanelUis/#3/#1/#0/#0", "click Canvas/Box/#1/#1");
         Assert.Equal(2, Save.Item.Single(i => i.Name == "小还丹").Num);
         Assert.True(Save.Character.Good < 0);
         Save.Mission.Single(m => m.Name == "初来乍到").State = "进行中";

@@ -59,7 +59,7 @@ public class StartTests : GameTest
         string file = Path.Combine(Application.persistentDataPath, "MySave第一章.json");
         Assert.DoesNotContain("阿飞", File.ReadAllText(file));
         Do("call SaveShow");
-        Assert.Equal(new[] { "快速存档", "第一章" }, Host.Find("Canvas/PanelSave/#1/#0").transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+        Assert.Equal(new[] { "快速存档", "第一章", "自动存档" }, Host.Find("Canvas/PanelSave/#1/#0").transform.Cast<Transform>().Select(t => t.name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
         Do("click Canvas/PanelSave/#1/#0/快速存档/#1", "call LoadDelete");
         Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "MySave快速存档.json")));
         Do("call BackStart", "call LoadShow", "click Canvas/PanelSave/#1/#0/第一章/#1");
@@ -108,19 +108,34 @@ public class StartTests : GameTest
         Save.Character.School = "少林";
         Do("click Canvas/SceneContent/少林外门/#1/#0");
         Assert.Equal("少林外门", TextAt("Canvas/HomeScreen/PanelBasic/MapName/Text"));
-        Assert.Equal(4, Save.Time);
+        Assert.Equal(12, Save.Time);
     }
 
     [Fact]
-    public void TheDayRollsOverWithMarketBountiesAndAnAutosave()
+    public void TheOpeningFlowStartsDayOneAndTheDayRollsOver()
+    {
+        Do("call StartGame", "type Canvas/PanelStart/#4 阿飞", "call StartName", "call StartConfim 1");
+        Do("var Canvas/MainFlowChart Name 游戏跳过结束", "call FlowEnd");
+        Assert.Equal(0, Save.Day);
+        Do("flow Canvas/MainFlowChart FlowEnd");
+        Assert.Equal(new[] { 1, 8, 1, 10 }, new[] { Save.Day, Save.Time, Save.Saveday, Save.Newsnum });
+        Assert.Equal("木屋", TextAt("Canvas/HomeScreen/PanelBasic/MapName/Text"));
+        Assert.Equal(5, Save.MarketGoods.Count);
+        string autosave = Path.Combine(Application.persistentDataPath, "MySave自动存档.json");
+        File.Delete(autosave);
+        Do("call AddTime 15");
+        Assert.Equal(1, Save.Day);
+        Do("call AddTime 9");
+        Assert.Equal(new[] { 2, 8, 2 }, new[] { Save.Day, Save.Time, Save.Saveday });
+        Assert.InRange(Save.Xuanshang.Count, 2, 4);
+        Assert.True(File.Exists(autosave));
+    }
+
+    [Fact]
+    public void TheChartsKeepNumberAndNameInTheirSlots()
     {
         NewGame();
-        Do("call AddTime 23");
-        Assert.Equal(0, Save.Day);
-        Do("call AddTime 9");
-        Assert.Equal(new[] { 1, 8, 1, 10 }, new[] { Save.Day, Save.Time, Save.Saveday, Save.Newsnum });
-        Assert.Equal(5, Save.MarketGoods.Count);
-        Assert.InRange(Save.Xuanshang.Count, 2, 4);
-        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "MySave自动存档.json")));
+        Do("var Canvas/NextFlowChart Name 小还丹", "var Canvas/NextFlowChart Num 3", "call FlowItem");
+        Assert.Equal(3, Count("小还丹"));
     }
 }

@@ -40,6 +40,9 @@ public class StoryTests : GameTest
         Fight(true);
         Assert.Equal("场景目标：1/2", TextAt(Panel + "/nowTargetText"));
         Assert.Equal("战胜了木头人", Log());
+        Assert.False(Host.Find(Panel + "/npcs0/#2").activeInHierarchy);
+        Do("click " + Panel + "/npcs0/#2");
+        Assert.Equal("场景目标：1/2", TextAt(Panel + "/nowTargetText"));
         Do("click " + Panel + "/mapTrans/Grid1");
         int money = Save.Character.Money, exp = Save.Character.Exp;
         Fight(true);

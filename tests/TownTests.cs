@@ -101,7 +101,7 @@ public class TownTests : GameTest
         Assert.Equal(250000, Save.Character.Money);
         Assert.Equal("小筑", SceneEntries()[0]);
         Do("click Canvas/SceneContent/小筑/#1/#0", "click Canvas/SceneContent/小筑总管/#1/#1", "call HouseSleep");
-        Assert.Equal(14, Save.Time);
+        Assert.Equal(22, Save.Time);
         Do("call HouseUpgrade");
         Assert.Equal(2, Save.MyHouse[0].Level);
         Do("call BackScene", "click Canvas/SceneContent/李小渔/#1/#1", "type Canvas/MoveName 无名", "call HouseMove");

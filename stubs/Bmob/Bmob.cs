@@ -233,6 +233,17 @@ namespace cn.bmob.api
             return rows;
         }
 
+        /// <summary>A new row of the table, numbered after the rows it has (1, 2, 3 …), as the cloud table numbered them.</summary>
+        private static void Add(JsonObject store, string table, JsonObject row)
+        {
+            JsonArray rows = Table(store, table);
+            row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
+            row["createdAt"] = Now();
+            row["updatedAt"] = Now();
+            row["num"] = rows.Count + 1;
+            rows.Add(row);
+        }
+
         private static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         private static JsonObject Row(IBmobWritable data)
@@ -279,10 +290,7 @@ namespace cn.bmob.api
         {
             JsonObject store = Load();
             JsonObject row = Row(data);
-            row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
-            row["createdAt"] = Now();
-            row["updatedAt"] = Now();
-            Table(store, tablename).Add(row);
+            Add(store, tablename, row);
             Save(store);
             callback(new CreateCallbackData { objectId = row["objectId"].ToString(), createdAt = row["createdAt"].ToString() }, null);
         }
@@ -303,11 +311,8 @@ namespace cn.bmob.api
             if (Find(store, "_User", "username", user.username) != null) { Fail(callback, "202: username '" + user.username + "' already taken."); return; }
             if (user.email != null && Find(store, "_User", "email", user.email) != null) { Fail(callback, "203: email '" + user.email + "' already taken."); return; }
             JsonObject row = Row(user);
-            row["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
             row["sessionToken"] = Guid.NewGuid().ToString("N");
-            row["createdAt"] = Now();
-            row["updatedAt"] = Now();
-            Table(store, "_User").Add(row);
+            Add(store, "_User", row);
             Save(store);
             user.readFields(new BmobInput(row));
             BmobUser.CurrentUser = user;
