@@ -63,14 +63,27 @@ public class BattleTests : GameTest
         Fight("老村长");
         Assert.Equal(5, Save.Npc.Single(n => n.Name == "老村长").Feeling);
         PlayerTurn();
+        Units[1].dodge = 0;
         Do("call PlayerAction skill", "click Canvas/PanelBuis/#3/#0/#0/0", "click Canvas/Box/#1/#1");
         Assert.Contains("施放了<color=white>基础剑法</color>", TextAt("Canvas/BattleMessage/#0/#0"));
+        Assert.True(Units[1].Hp < Units[1].m_hp);
         Do("wait 1");
         PlayerTurn();
         Units[0].Hp = 1;
         Do("call PlayerAction item", "click Canvas/PanelBuis/#3/#0/#0/#0", "click Canvas/Box/#1/#1");
         Assert.Equal(System.Math.Min(201, Units[0].m_hp), Units[0].Hp, 3);
         Assert.Equal(2, Save.Item.Single(i => i.Name == "小还丹").Num);
+    }
+
+    [Fact]
+    public void APlotFightWithItsOwnEnemyIsWon()
+    {
+        Save.Character.Attack = 100000;
+        Do("var Canvas/NextFlowChart Num 0", "call FlowBattle");
+        Assert.All(Units.Skip(1), u => Assert.Equal("幼年野猪", u.m_name));
+        for (int i = 0; i < 10 && !Over; i++) Attack();
+        Do("wait 0.1");
+        Assert.Equal("<color=yellow>胜利</color>", TextAt("Canvas/BattleEnd/#0"));
     }
 
     [Fact]

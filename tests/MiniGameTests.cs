@@ -44,7 +44,10 @@ public class MiniGameTests : GameTest
         Assert.Equal("筹码不足！", Info());
         Do("call CasinoDaXiao 大");
         Assert.Equal("你还没有下注！", Info());
-        Give("筹码", 10);
+        Save.Character.Money = 5000;
+        Do("call BackScene", "click Canvas/SceneContent/赌场/#1/#0", "click Canvas/SceneContent/赌场老板/#1/#1", "call InterectAction trade");
+        Do("click Canvas/PanelUis/#3/#1/#0/#0", "click Canvas/Box/#1/#1", "set Canvas/tradeslider 10", "call TradeConfim");
+        Assert.Equal(10, Count("筹码"));
         Do("call CasinoAdd", "call CasinoAdd", "call CasinoDaXiao 小", "call CloseCasino");
         Assert.Equal("存在进行中的赌局，无法退出赌场！", Info());
         Do("wait 2");

@@ -142,6 +142,30 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
+    public void DungeonsOpenWithTheirEnemiesAndAWinPays()
+    {
+        SignUp("xiaoxia", "123456", "xia@example.com");
+        LogIn();
+        Do("call FubenOpen", "call FubenChoose 1", "wait 0.1");
+        var units = Field<System.Collections.Generic.List<BattleUnit>>("m_units");
+        Assert.Equal(new[] { "武当高手", "少林高手", "华山高手", "丐帮高手" }, units.Skip(1).Select(u => u.m_name));
+        Do("call BattleQuit");
+        Save.Character.Attack = 1000000;
+        Save.Character.Speed = 2000;
+        int money = Save.Character.Money;
+        Do("call FubenChoose 0");
+        for (int i = 0; i < 400 && !Manager.BattleEnd.activeSelf; i++)
+        {
+            Engine.Frame(0.05f);
+            if (Field<int>("unitnow") == 0) Do("call PlayerAction attack", Manager.BattleTarget.activeSelf ? "click Canvas/BattleTarget/#2/#0" : "wait 0");
+        }
+        Assert.Equal("<color=yellow>胜利</color>", TextAt("Canvas/BattleEnd/#0"));
+        Assert.True(Save.Character.Money > money);
+        Assert.True(Manager.PanelReward.activeSelf);
+        Assert.NotEqual(0, Manager.PanelReward.transform.GetChild(1).GetChild(2).childCount);
+    }
+
+    [Fact]
     public void ABlockedDeviceAndACheatAreSentToQuit()
     {
         Do("wait 5.5");

@@ -61,6 +61,19 @@ public class PeopleAndPanelTests : GameTest
     }
 
     [Fact]
+    public void FoodRaisesItsStatesHerbsShowAndTheGuideReads()
+    {
+        Give("叫花鸡", 1);
+        Give("三七", 2);
+        Do("call OpenPanel item", "call CreateItem 消耗品", "click Canvas/Items0/#1/#0/" + Save.Item.FindIndex(i => i.Name == "叫花鸡") + "/#4");
+        Assert.Equal(new[] { "饱腹:5", "暖胃:5" }, new[] { 0, 3 }.Select(i => Save.Character.State[i].Name + ":" + Save.Character.State[i].Level));
+        Do("call CreateItem 杂项");
+        Assert.Contains("" + Save.Item.FindIndex(i => i.Name == "三七"), Manager.Items[1].transform.GetChild(1).GetChild(0).Cast<Transform>().Select(t => t.name));
+        Do("click Canvas/Items1/#1/#0/" + Save.Item.FindIndex(i => i.Name == "任务攻略") + "/#4");
+        Assert.StartsWith("任务攻略", TextAt("Canvas/PanelLetter/#1/#1/#0"));
+    }
+
+    [Fact]
     public void PanelsShowUseAndSell()
     {
         Do("call OpenPanel character");

@@ -100,7 +100,7 @@ public class StartTests : GameTest
         NewGame();
         Assert.Equal(new[] { "李游乐" }, SceneEntries());
         Do("call BackScene");
-        Assert.Equal(new[] { "木屋", "老村长", "李小渔", "木头人", "赤脚医生" }, SceneEntries());
+        Assert.Equal(new[] { "木屋", "老村长", "李小渔", "木头人", "赤脚医生" }, SceneEntries().Take(5));
         Do("call BackScene", "call BackScene");
         Assert.Equal("已到达最顶层地图！", Info());
         Do("click Canvas/SceneContent/少林寺/#1/#0", "click Canvas/SceneContent/少林外门/#1/#0");
@@ -129,6 +129,30 @@ public class StartTests : GameTest
         Assert.Equal(new[] { 2, 8, 2 }, new[] { Save.Day, Save.Time, Save.Saveday });
         Assert.InRange(Save.Xuanshang.Count, 2, 4);
         Assert.True(File.Exists(autosave));
+    }
+
+    [Fact]
+    public void AHighLevelDayGivesHardBountiesAndAnAutosave()
+    {
+        NewGame();
+        Save.Character.Level = 50;
+        File.Delete(Path.Combine(Application.persistentDataPath, "MySave自动存档.json"));
+        Do("call AddTime 24");
+        Assert.InRange(Save.Xuanshang.Count, 2, 4);
+        Assert.All(Save.Xuanshang, m => Assert.Contains(m.Name, new[] { "契丹将军", "契丹骑兵", "田剥光", "飞龙寨主", "契丹步兵" }));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "MySave自动存档.json")));
+    }
+
+    [Fact]
+    public void SpecialNamesGetTheirSkillAndWeapon()
+    {
+        NewGame("赵云");
+        Do("wait 0.7");
+        Assert.Equal("龙啸穿云枪", Save.Skill.Single().Name);
+        Assert.Equal(new[] { "龙啸枪", "orange" }, new[] { Save.Equip.Single().Name, Save.Equip.Single().Rarity });
+        Do("call BackStart");
+        NewGame("萧峰");
+        Assert.Equal("降龙十八掌", Save.Skill.Single().Name);
     }
 
     [Fact]

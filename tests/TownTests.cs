@@ -51,6 +51,13 @@ public class TownTests : GameTest
         Assert.Equal(Info() == "获得<color=white>小还丹</color>*1" ? 1 : 0, Count("小还丹"));
         Do("call MedicineConfim");
         Assert.Equal("材料不足，无法炼药！", Info());
+        Give("劣质的生铁", 12);
+        Give("高级的布料", 2);
+        Do("set Canvas/MakeLevel 3", "call MakeWeaponChange", "call MakeWeaponConfim", "set Canvas/MakeKind1 3", "call MakeEquipChange", "call MakeEquipConfim", "wait 2.1");
+        Assert.Equal(new[] { "武器", "cyan" }, new[] { Save.Equip[2].Kind, Save.Equip[3].Rarity });
+        Assert.InRange(Save.Equip[2].Level, 15, 20);
+        Assert.NotEqual("武器", Save.Equip[3].Kind);
+        Assert.Equal(0, Count("劣质的生铁") + Count("高级的布料"));
         Give("鲅鱼", 1);
         Give("黄花鱼", 1);
         Do("call CookOpen", "set Canvas/CookKind 0 鱼汤", "call CookChange");
@@ -82,6 +89,9 @@ public class TownTests : GameTest
         Do("call DuiHuanBook 强身健体术", "call DuiHuanSkill 华山剑法", "call DuiHuanSkill 华山剑法");
         Assert.Equal("你已学会此武功，无须兑换！", Info());
         Assert.Equal(new[] { "强身健体术", "华山剑法", "0" }, new[] { Save.Book.Single().Name, Save.Skill.Single().Name, "" + Save.Character.Fame });
+        Save.Character.Fame = 60;
+        Do("call DuiHuanBook 千金方");
+        Assert.Equal(new[] { "千金方", "10" }, new[] { Save.Book[1].Name, "" + Save.Character.Fame });
     }
 
     [Fact]
