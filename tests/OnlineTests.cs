@@ -157,7 +157,9 @@ public class OnlineTests : GameTest
         for (int i = 0; i < 400 && !Manager.BattleEnd.activeSelf; i++)
         {
             Engine.Frame(0.05f);
-            if (Field<int>("unitnow") == 0) Do("call PlayerAction attack", Manager.BattleTarget.activeSelf ? "click Canvas/BattleTarget/#2/#0" : "wait 0");
+            if (Field<int>("unitnow") != 0) continue;
+            Do("call PlayerAction attack");
+            if (Manager.BattleTarget.activeSelf) Do("click Canvas/BattleTarget/#2/#0");
         }
         Assert.Equal("<color=yellow>胜利</color>", TextAt("Canvas/BattleEnd/#0"));
         Assert.True(Save.Character.Money > money);
