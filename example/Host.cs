@@ -96,7 +96,7 @@ public static class Host
     /// <summary>Calls a handler of the scene's scripts by name, whatever its access, as a button or a flowchart would.</summary>
     private static void Call(string name, string[] args)
     {
-        foreach (MonoBehaviour script in Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>()).Where(s => s.GetType().Assembly == typeof(GameManager).Assembly))
+        foreach (MonoBehaviour script in Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).Where(s => s.GetType().Assembly == typeof(GameManager).Assembly))
         {
             MethodInfo m = Engine.FindMethod(script.GetType(), name, args.Length);
             if (m == null) continue;
@@ -132,8 +132,8 @@ public static class Host
     /// <summary>A dropdown also takes the label of the chosen option, which the scene's option list held.</summary>
     private static void Set(GameObject go, string value, string label)
     {
-        if (go.GetComponentsInChildren<Slider>().FirstOrDefault() is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
-        else if (go.GetComponentsInChildren<Dropdown>().FirstOrDefault() is Dropdown d)
+        if (go.GetComponentsInChildren<Slider>(true).FirstOrDefault() is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
+        else if (go.GetComponentsInChildren<Dropdown>(true).FirstOrDefault() is Dropdown d)
         {
             d.value = int.Parse(value);
             if (label != null) d.captionText.text = label;
@@ -165,7 +165,7 @@ public static class Host
 
     private static void Show(Transform t, string indent)
     {
-        string text = t.gameObject.GetComponentsInChildren<Text>().FirstOrDefault(x => x.gameObject == t.gameObject)?.text;
+        string text = t.gameObject.GetComponentsInChildren<Text>(true).FirstOrDefault(x => x.gameObject == t.gameObject)?.text;
         Console.WriteLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (hidden)") + (string.IsNullOrEmpty(text) ? "" : ": " + text));
         foreach (Transform child in t) Show(child, indent + "  ");
     }

@@ -18,13 +18,12 @@ public class AutoDestory : MonoBehaviour {
         // null and this throws.
         if (this.transform.childCount > 0)
         {
-            // Text shorter than 5 characters lasts 0.6 s. Text of exactly 5 characters fails both
-            // tests and falls through to 0.95 s.
+            // Text shorter than 5 characters lasts 0.6 s, 5 to 9 characters 0.75 s, longer 0.95 s.
             if (this.transform.GetChild(0).gameObject.GetComponent<Text>().text.Length < 5)
             {
                 lasttime = 0.6f;
             }
-            else if (this.transform.GetChild(0).gameObject.GetComponent<Text>().text.Length > 5
+            else if (this.transform.GetChild(0).gameObject.GetComponent<Text>().text.Length >= 5
                 && this.transform.GetChild(0).gameObject.GetComponent<Text>().text.Length < 10)
             {
                 lasttime = 0.75f;

@@ -109,8 +109,8 @@ public class StoryPanel : MonoBehaviour
         }
         mapStr = localFile.text;
         // Grid buttons must be cached before UpdateMap runs, because UpdateMap indexes them 0 to
-        // 8.
-        mapGrids = mapTrans.GetComponentsInChildren<Button>();
+        // 8; the ones it hid are taken too.
+        mapGrids = mapTrans.GetComponentsInChildren<Button>(true);
         maps = JsonMapper.ToObject<List<Maps>>(mapStr);
         isLoad = true;
         UtilitiesHelper.DestroyTransChild(chooseTrans);
@@ -199,8 +199,8 @@ public class StoryPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Same steps as LoadText but reads JSON pasted into the input field; any parse or build error
-    /// shows the failure message.
+    /// Same steps as LoadText but reads JSON pasted into the input field and marks the levels as
+    /// custom; any parse or build error shows the failure message and leaves the picker usable.
     /// </summary>
     public void LoadImport()
     {
@@ -214,9 +214,10 @@ public class StoryPanel : MonoBehaviour
             isLoad = false;
             choosePanel.transform.Find("Load").gameObject.SetActive(true);
             mapStr = storyInput.text;
-            mapGrids = mapTrans.GetComponentsInChildren<Button>();
+            mapGrids = mapTrans.GetComponentsInChildren<Button>(true);
             maps = JsonMapper.ToObject<List<Maps>>(mapStr);
             isLoad = true;
+            IsCustom = true;
             UtilitiesHelper.DestroyTransChild(chooseTrans);
             foreach (var item in maps)
             {
@@ -234,6 +235,8 @@ public class StoryPanel : MonoBehaviour
         }
         catch (System.Exception)
         {
+            isLoad = true;
+            choosePanel.transform.Find("Load").gameObject.SetActive(false);
             mgr.InfoShow("导入脚本失败！");
         }
     }

@@ -88,8 +88,8 @@ public class UtilitiesHelper :MonoBehaviour
 
     public static void LoadIconByRe(string name,Image g)
     {
-        // Falls back to the default icon when no resource has that name.
-        if(Resources.Load(name)!=null)
+        // Falls back to the default icon when no sprite has that name.
+        if(Resources.Load(name, typeof(Sprite))!=null)
         {
             g.sprite = Instantiate((Sprite)Resources.Load(name, typeof(Sprite)));
         }

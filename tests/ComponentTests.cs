@@ -21,7 +21,7 @@ public class ComponentTests : Fresh
 
     [Theory]
     [InlineData("四字", 0.6f)]
-    [InlineData("五个字正好", 0.95f)]
+    [InlineData("五个字正好", 0.75f)]
     [InlineData("六个字的消息", 0.75f)]
     [InlineData("这一条消息有十个以上的字", 0.95f)]
     [InlineData(null, 0.5f)]

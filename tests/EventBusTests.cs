@@ -19,7 +19,7 @@ public class EventBusTests : Fresh
     }
 
     [Fact]
-    public void RemoveTakesOneListenerButTheLastOneTakesTheWholeEntry()
+    public void RemoveTakesOnlyTheListenerNamed()
     {
         SFListenerSelector a = d => heard.Add("a"), b = d => heard.Add("b"), other = d => heard.Add("x");
         EventManager.AddEventListener(1, a);
@@ -27,8 +27,10 @@ public class EventBusTests : Fresh
         EventManager.RemoveEventTypeListener(1, a);
         EventManager.DispachEvent(1, null);
         Assert.Equal(new[] { "b" }, heard);
-        // With one listener left the entry goes, whichever listener is named.
         EventManager.RemoveEventTypeListener(1, other);
+        EventManager.DispachEvent(1, null);
+        Assert.Equal(new[] { "b", "b" }, heard);
+        EventManager.RemoveEventTypeListener(1, b);
         Assert.False(EventManager.dicHandler.ContainsKey(1));
     }
 
@@ -46,14 +48,14 @@ public class EventBusTests : Fresh
     }
 
     [Fact]
-    public void ListenerAddedDuringDispatchIsCalledThatTime()
+    public void AListenerThatRemovesItselfSkipsNoOther()
     {
-        EventManager.AddEventListener(3, d =>
-        {
-            heard.Add("first");
-            if (heard.Count == 1) EventManager.AddEventListener(3, e => heard.Add("late"));
-        });
+        SFListenerSelector once = null;
+        once = d => { heard.Add("once"); EventManager.RemoveEventTypeListener(3, once); };
+        EventManager.AddEventListener(3, once);
+        EventManager.AddEventListener(3, d => heard.Add("next"));
         EventManager.DispachEvent(3, null);
-        Assert.Equal(new[] { "first", "late" }, heard);
+        EventManager.DispachEvent(3, null);
+        Assert.Equal(new[] { "once", "next", "next" }, heard);
     }
 }

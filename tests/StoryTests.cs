@@ -59,6 +59,8 @@ public class StoryTests : GameTest
         Assert.Equal("<color=white>木头人</color>拦住了你的去路！", Log());
         Assert.Equal("当前坐标：(1.0, 0.0)", TextAt(Panel + "/nowPosText"));
         Assert.False(Host.Find(Panel + "/mapTrans/Grid8").activeSelf);
+        Do("close " + Panel, "open " + Panel, "click " + Panel + "/chooseTrans/#0", "click " + Panel + "/mapTrans/Grid5");
+        Assert.Equal("当前坐标：(1.0, 0.0)", TextAt(Panel + "/nowPosText"));
     }
 
     [Fact]
@@ -77,18 +79,23 @@ public class StoryTests : GameTest
         Story.storyInput.text = "[{\"Name\":1";
         Do("call LoadImport");
         Assert.Equal("导入脚本失败！", Info());
+        Do("click " + Panel + "/chooseTrans/#0");
+        Assert.Equal("牛家村试炼", TextAt(Panel + "/mapNameText"));
         string level = "[{\"Name\":\"自定义\",\"Star\":2,\"MapList\":[{\"Name\":\"空地\",\"X\":0,\"Y\":0,\"Content\":[{\"Name\":\"木头人\",\"CanBattle\":true}]}]}]";
         Story.storyInput.text = level;
         Do("call LoadImport", "click " + Panel + "/chooseTrans/#0");
         Assert.Equal("导入脚本成功！", Info());
         Assert.Equal("场景目标：0/1", TextAt(Panel + "/nowTargetText"));
+        int money = Save.Character.Money;
+        Fight(true);
+        Assert.Equal("完成自定义关卡：自定义", Info());
+        Do("open " + Panel);
         string file = Path.Combine(Application.persistentDataPath, "level.txt");
         File.WriteAllText(file, level.Replace("自定义", "拾取"));
         Environment.SetEnvironmentVariable("NATIVE_FILE_PICKER_PATH", file);
         try { Do("call LoadCustom", "click " + Panel + "/chooseTrans/#0"); }
         finally { Environment.SetEnvironmentVariable("NATIVE_FILE_PICKER_PATH", null); }
         Assert.Equal("拾取", TextAt(Panel + "/mapNameText"));
-        int money = Save.Character.Money;
         Fight(true);
         Assert.Equal("完成自定义关卡：拾取", Info());
         Assert.Equal(money, Save.Character.Money);

@@ -117,9 +117,10 @@ namespace UnityEngine
             return found != null ? found : GetComponent<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>As in Unity, components on inactive objects are left out unless asked for.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return transform.Descendants().SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
+            return transform.Descendants().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.components.OfType<T>()).ToArray();
         }
 
         public static GameObject Find(string name)
@@ -138,7 +139,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
         /// <summary>Called on the copy that Instantiate makes, to drop state that Unity does not copy.</summary>
         internal virtual void OnCloned() { }

@@ -38,9 +38,8 @@ namespace VELVEREN.Event
 
             List<SFListenerSelector> handlers = dicHandler[eventCode];
 
-            // When only one handler is left the whole entry is dropped, whether or not it is the
-            // one given.
-            if (handlers.Count == 1)
+            // When the given handler is the only one left the whole entry is dropped.
+            if (handlers.Count == 1 && handlers[0] == listher)
             {
                 dicHandler.Remove(eventCode);
             }
@@ -86,9 +85,9 @@ namespace VELVEREN.Event
                 return;
             }
 
-            List<SFListenerSelector> handlers = dicHandler[eventCode];
-            // Index loop over the live list; handlers added during a dispatch are also called this
-            // time.
+            // A copy, so a handler that removes or adds one during the dispatch skips none; those
+            // added are called from the next dispatch on.
+            List<SFListenerSelector> handlers = new List<SFListenerSelector>(dicHandler[eventCode]);
             for (int i = 0; i < handlers.Count; i++)
             {
                 handlers[i](eventData);
