@@ -220,14 +220,14 @@ public partial class GameManager : MonoBehaviour {
         GuajiOpen();
     }
     /// <summary>
-    /// The one-hour step is skipped when Endtime's clock hour is 0, meaning between midnight and 1
-    /// a.m. of that day. The card is still used up in that case.
+    /// The one-hour step is skipped only when Endtime is within an hour of the earliest date, where
+    /// it can't go back an hour. The card is still used up in that case.
     /// </summary>
     private void GuajiAccelerate(GameObject _g)//挂机进度+1h
     {
         if (ItemNum("挂机加速卡") > 0)
         {
-            if (saveData.Guajis[int.Parse(_g.name)].Endtime.Hour >= 1)
+            if (saveData.Guajis[int.Parse(_g.name)].Endtime >= DateTime.MinValue.AddHours(1))
             {
                 DateTime _d =saveData.Guajis[int.Parse(_g.name)].Endtime.AddHours(-1);
                 saveData.Guajis[int.Parse(_g.name)].Endtime = _d;
@@ -696,9 +696,13 @@ public partial class GameManager : MonoBehaviour {
     }
     public void CasinoDaXiao(string guess)
     {
-        // A round needs a nonzero bet. The stake is not held when the bet is placed; it is added
+        // A round needs a nonzero bet and no round still rolling. The stake is not held when the bet is placed; it is added
         // or removed only when the round settles.
-        if (casinopoint != 0)
+        if (iscasino)
+        {
+            InfoShow("请完成当前赌局！");
+        }
+        else if (casinopoint != 0)
         {
             StartCoroutine(daxiao(guess));
         }

@@ -258,13 +258,14 @@ public partial class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Flips a card. Clicks on a face that is already showing are ignored. The evaluation below
+    /// Flips a card. Clicks on a face that is already showing, or while a mismatched card is
+    /// closing, are ignored. The evaluation below
     /// runs only when an even number of faces are up, which is when a second card has just been
     /// turned.
     /// </summary>
     private void HerbShowCard(GameObject a)
     {
-        if (a.transform.GetChild(0).gameObject.activeInHierarchy)
+        if (a.transform.GetChild(0).gameObject.activeInHierarchy || cardclosing)
         {
             return;
         }
@@ -312,7 +313,9 @@ public partial class GameManager : MonoBehaviour
 
     private IEnumerator<WaitForSeconds> CloseCard(GameObject a)
     {
+        cardclosing = true;
         yield return new WaitForSeconds(0.2f);
+        cardclosing = false;
         a.transform.GetChild(0).gameObject.SetActive(false);
     }
 

@@ -227,8 +227,9 @@ public partial class GameManager : MonoBehaviour {
         if (PanelMarket.transform.GetChild(8).gameObject.activeInHierarchy)
         {
             PanelMarket.transform.GetChild(8).GetChild(0).GetComponent<Text>().text = "扩容：" + PanelMarket.transform.GetChild(8).GetChild(1).GetChild(0).GetComponent<Slider>().value+ "\n花费：" + PanelMarket.transform.GetChild(8).GetChild(1).GetChild(0).GetComponent<Slider>().value*10000;
-            // The expand slider allows at most 100 per purchase, clamped to 0 or more.
-            PanelMarket.transform.GetChild(8).GetChild(1).GetChild(0).GetComponent<Slider>().maxValue = Mathf.Clamp(9999-saveData.Depotnum,0,100);
+            // The expand slider allows at most 100 per purchase and no more than the 999 cap,
+            // clamped to 0 or more.
+            PanelMarket.transform.GetChild(8).GetChild(1).GetChild(0).GetComponent<Slider>().maxValue = Mathf.Clamp(999-saveData.Depotnum,0,100);
         }
         if (PanelMarket.transform.GetChild(9).gameObject.activeInHierarchy)
         {

@@ -129,8 +129,8 @@ public partial class GameManager : MonoBehaviour
         SceneName = a;
     }
     /// <summary>
-    /// Goes up one level: it finds every map whose Content lists the current map name and shows
-    /// that parent. One time unit passes for each match.
+    /// Goes up one level: it finds the first map whose Content lists the current map name and
+    /// shows that parent. One time unit passes.
     /// </summary>
     public void BackScene()
     {
@@ -143,12 +143,11 @@ public partial class GameManager : MonoBehaviour
                 // hold the real map name, as MapConfim sets it.
                 if (saveData.Map[i].Content[j] == GameObject.Find("Canvas/HomeScreen/PanelBasic/MapName/Text").GetComponent<Text>().text)
                 {
-                    // The loops continue after a match, and MapConfim changes the title, so a
-                    // second parent or a chained match in a later map can also fire and add more
-                    // time.
+                    // MapConfim changes the title, so the search stops at the first match.
                     MapConfim(saveData.Map[i].Name);
                     AddTime(1);
                     a = true;
+                    return;
                 }
             }
         }
@@ -518,9 +517,9 @@ public partial class GameManager : MonoBehaviour
                     {
                         if (saveData.Map[k].Name == gameData.Map[i].Name)
                         {
-                            // The index is clamped to 0..99 only. An index past the saved list's
-                            // current count still throws.
-                            saveData.Map[k].Content.Insert(Mathf.Clamp(j,0,99), gameData.Map[i].Content[j]);
+                            // The index is clamped to the saved list's current count, so a list
+                            // that others have left goes on at its end.
+                            saveData.Map[k].Content.Insert(Mathf.Clamp(j,0,saveData.Map[k].Content.Count), gameData.Map[i].Content[j]);
                             // The character is added back before the current-scene copy is
                             // searched. If the player is not in a scene that lists the character,
                             // it is added without any removal and appears twice.

@@ -326,10 +326,6 @@ public partial class GameManager : MonoBehaviour
         else if (IsMissStepOnly("金盆洗手", 1))
         {
             CreateDialog(23, 1, "左掌门", "<color=green>掌门，听说你有事要找在下？</color>");
-            CreateDialog(23, 1, "左掌门", "<color=green>掌门，听说你有事要找在下？</color>");
-            CreateDialog(23, 1, "左掌门", "<color=green>掌门，听说你有事要找在下？</color>");
-            CreateDialog(23, 1, "左掌门", "<color=green>掌门，听说你有事要找在下？</color>");
-            CreateDialog(23, 1, "左掌门", "<color=green>掌门，听说你有事要找在下？</color>");
         }
         else if (IsMissStepOnly("金盆洗手", 2))
         {

@@ -382,7 +382,7 @@ public partial class GameManager : MonoBehaviour
                     if (ItemCheck("黑虎皮", 6))
                     {
                         Flowchart.BroadcastFungusMessage("400集齐");
-                        AddItem("黑虎皮", -10);
+                        AddItem("黑虎皮", -6);
                     }
                     else
                     {

@@ -198,6 +198,7 @@ public partial class GameManager : MonoBehaviour
     private int cardresult;
     private float cardtime;
     private int cardaward;
+    private bool cardclosing;
     public Text CardTime;
     private Transform cardtrans;
     //垂钓

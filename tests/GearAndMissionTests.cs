@@ -74,6 +74,9 @@ public class GearAndMissionTests : GameTest
         Flow("收购药材", "0", "FlowAccept");
         Flow("收购药材", "0", "FlowComplete");
         Assert.Equal("未接受", Save.Mission.Single(m => m.Name == "收购药材").State);
+        Give("黑虎皮", 8);
+        Do("var Canvas/NextFlowChart Name 收购皮毛", "call FlowEnd");
+        Assert.Equal(2, Count("黑虎皮"));
         Flow("初来乍到", "0", "FlowComplete");
         Assert.Equal("已完成", Save.Mission.Single(m => m.Name == "初来乍到").State);
         Transform rewards = Manager.PanelReward.transform.GetChild(1).GetChild(2);

@@ -31,6 +31,9 @@ public class MiniGameTests : GameTest
         Save.Character.Money = 10000;
         Do("call MarketAdd");
         Assert.Equal(new[] { 151, 0 }, new[] { Save.Depotnum, Save.Character.Money });
+        Save.Depotnum = 950;
+        Do("call MarketShow");
+        Assert.Equal(49, Host.Find("Canvas/PanelMarket/#8/#1/#0").GetComponent<Slider>().maxValue);
         Do("call MarketColose");
         Assert.Equal("请进行完当前交易", Info());
         Do("close Canvas/PanelMarket/#8", "call MarketColose");
@@ -50,6 +53,8 @@ public class MiniGameTests : GameTest
         Assert.Equal(10, Count("筹码"));
         Do("call CasinoAdd", "call CasinoAdd", "call CasinoDaXiao 小", "call CloseCasino");
         Assert.Equal("存在进行中的赌局，无法退出赌场！", Info());
+        Do("call CasinoDaXiao 大");
+        Assert.Equal("请完成当前赌局！", Info());
         Do("wait 2");
         int[] dice = Enumerable.Range(0, 3).Select(i => int.Parse(TextAt("Canvas/PanelCasino/#1/#3/#" + i + "/#0"))).ToArray();
         bool won = dice.Distinct().Count() > 1 && dice.Sum() <= 10;
@@ -72,6 +77,9 @@ public class MiniGameTests : GameTest
         Transform cards = Manager.HerbCard.transform.GetChild(1);
         Assert.Equal(12, cards.childCount);
         int items = Save.Item.Count;
+        int other = Enumerable.Range(1, 11).First(i => cards.GetChild(i).name != cards.GetChild(0).name);
+        Do("click Canvas/HerbCard/#1/#0", "click Canvas/HerbCard/#1/#" + other, "click Canvas/HerbCard/#1/#" + (other == 11 ? 10 : other + 1), "wait 0.3");
+        Assert.Equal(1, cards.Cast<Transform>().Count(c => c.GetChild(0).gameObject.activeSelf));
         foreach (var pair in Enumerable.Range(0, 12).GroupBy(i => cards.GetChild(i).name))
             foreach (int card in pair) Do("click Canvas/HerbCard/#1/#" + card);
         Assert.Contains(Toasts(), t => t.StartsWith("采药成功！获得"));

@@ -58,6 +58,14 @@ public class PeopleAndPanelTests : GameTest
         Save.Npc.Single(n => n.Name == "李游乐").Feeling = -21;
         Do("call TalkAction");
         Assert.Equal("好感度过低，不能对话！", Info());
+        Save.Mission.Single(m => m.Name == "金盆洗手").State = "进行中";
+        Save.Mission.Single(m => m.Name == "金盆洗手").Step = 1;
+        Save.Map.Single(m => m.Name == "木屋").Content.Add("左掌门");
+        Save.Map.Add(new Map { Name = "左掌门", Kind = "人物" });
+        Do("call MapConfim 木屋");
+        Meet("左掌门");
+        Do("call TalkAction");
+        Assert.Single(Host.Find("Canvas/PanelDialogue/#1/#0").transform.Cast<Transform>(), t => t.name == "23");
     }
 
     [Fact]

@@ -109,6 +109,10 @@ public class StartTests : GameTest
         Do("click Canvas/SceneContent/少林外门/#1/#0");
         Assert.Equal("少林外门", TextAt("Canvas/HomeScreen/PanelBasic/MapName/Text"));
         Assert.Equal(12, Save.Time);
+        Save.Map.Add(Save.Map[0]);
+        Save.Map.RemoveAt(0);
+        Do("call BackScene");
+        Assert.Equal("少林寺", TextAt("Canvas/HomeScreen/PanelBasic/MapName/Text"));
     }
 
     [Fact]

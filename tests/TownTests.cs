@@ -21,6 +21,7 @@ public class TownTests : GameTest
         Do("click Canvas/PanelGuaji/#1/#0/#0/#5");
         Assert.Equal("你没有<color=purple>挂机完成卡</color>", Info());
         Give("挂机加速卡", 1);
+        Save.Guajis[0].Endtime = DateTime.Today.AddDays(1).AddMinutes(30);
         DateTime end = Save.Guajis[0].Endtime;
         Do("click Canvas/PanelGuaji/#1/#0/#0/#4");
         Assert.Equal(end.AddHours(-1), Save.Guajis[0].Endtime);
@@ -116,11 +117,17 @@ public class TownTests : GameTest
         Assert.Equal(2, Save.MyHouse[0].Level);
         Do("call BackScene", "click Canvas/SceneContent/李小渔/#1/#1", "type Canvas/MoveName 无名", "call HouseMove");
         Assert.Equal("你没有这套房子!", Info());
-        Do("type Canvas/MoveName 小筑", "call HouseMove", "click Canvas/SceneContent/小筑/#1/#0");
-        Assert.Equal(new[] { "小筑总管", "李小渔" }, SceneEntries());
+        Do("type Canvas/MoveName 小筑", "call HouseMove");
+        foreach (string who in new[] { "百晓生", "回春堂老板", "老管家" })
+            Do("click Canvas/SceneContent/" + who + "/#1/#1", "call HouseMove");
+        Do("click Canvas/SceneContent/小筑/#1/#0");
+        Assert.Equal(new[] { "小筑总管", "李小渔", "百晓生", "回春堂老板", "老管家" }, SceneEntries());
         Do("click Canvas/SceneContent/李小渔/#1/#1", "call HouseRemove");
         Assert.Equal("你的房产里还有其他npc，请先遣返！", Info());
-        Do("call HouseCancel", "call HouseRemove");
+        foreach (string who in new[] { "老管家", "回春堂老板", "百晓生", "李小渔" })
+            Do("click Canvas/SceneContent/" + who + "/#1/#1", "call HouseCancel");
+        Assert.Equal("老管家", Save.Map.Single(m => m.Name == "牛家村").Content.Last());
+        Do("call HouseRemove");
         Assert.Equal(new[] { 300000 - 50000 - 100000 + 25000 }, new[] { Save.Character.Money });
         Assert.Equal("大地图", TextAt("Canvas/HomeScreen/PanelBasic/MapName/Text"));
         Assert.Contains("李小渔", Save.Map.Single(m => m.Name == "牛家村").Content);
