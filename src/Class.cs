@@ -680,6 +680,8 @@ public class BattleUnit
 	public List<BattleSkill> m_skill = new List<BattleSkill>();
 	public List<BattleItem> m_item = new List<BattleItem>();
 	public List<BattleBuff> m_buff = new List<BattleBuff>();
+    /// <summary>Set when a downed enemy's revival roll fails, so it rolls once per fall.</summary>
+    public bool m_fallen;
 
 	public BattleUnit()
 	{

@@ -98,9 +98,8 @@ public partial class GameManager : MonoBehaviour {
 
             }
 
-            // A skill is given only when two or more qualify. With exactly one match the opponent
-            // gets no protective skill.
-            if(machs.Count > 1)
+            // A skill is given when one or more qualify.
+            if(machs.Count > 0)
             {
                 int rd = UnityEngine.Random.Range(0, machs.Count);
                 // Opponents below 6000 MP get the skill at half of its Needuse length. Stronger

@@ -398,8 +398,8 @@ public partial class GameManager : MonoBehaviour
                 }
             }
 
-            // The same revival rule applies to each downed enemy. Every enemy that stays down adds
-            // one to issuccess.
+            // The same revival rule applies to each downed enemy, rolled once when it falls. Every
+            // enemy that stays down adds one to issuccess.
             for (int i = 0; i < m_units.Count; i++)
             {
                 if (m_units[i].m_kind == "enemy" && m_units[i].Hp <= 0)
@@ -410,7 +410,7 @@ public partial class GameManager : MonoBehaviour
                         if (m_units[i].m_book[j].Name == "先天功")
                         {
                             canB = true;
-                            if (m_units[i].m_book[j].Level >= 5)
+                            if (m_units[i].m_book[j].Level >= 5 && !m_units[i].m_fallen)
                             {
                                 if (UnityEngine.Random.Range(0f, 1f) < 0.15f)
                                 {
@@ -420,6 +420,7 @@ public partial class GameManager : MonoBehaviour
                                 }
                                 else
                                 {
+                                    m_units[i].m_fallen = true;
                                     issuccess++;
                                 }
                             }
@@ -457,6 +458,7 @@ public partial class GameManager : MonoBehaviour
                 {
                     if (m_units[i].Hp > 0)
                     {
+                        BattleTurn.transform.GetChild(i).gameObject.SetActive(true);
                         BattleTurn.transform.GetChild(i).localPosition = new Vector3(turnx[i], 0, 0);
 
                         // The gauge moves 920 * factor per second, with factor = speed * 0.003 +
@@ -479,7 +481,7 @@ public partial class GameManager : MonoBehaviour
                     else
                     {
                         // Downed units have their turn icon hidden. Their gauge keeps its
-                        // position, so a revived unit resumes from there.
+                        // position, so a revived unit resumes from there, its icon shown again.
                         BattleTurn.transform.GetChild(i).gameObject.SetActive(false);
                     }
                 }

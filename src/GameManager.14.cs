@@ -455,7 +455,9 @@ public partial class GameManager : MonoBehaviour
                             // A confused unit attacks a random index from all units, which can
                             // include itself or its allies.
                             target = new int[] { UnityEngine.Random.Range(0, m_units.Count) };
+                            // NormalAttack ends the turn itself.
                             NormalAttack(a);
+                            return;
                         }
                     }
                 }
@@ -574,8 +576,8 @@ public partial class GameManager : MonoBehaviour
             int kind = 0;
             for (int i = 0; i < m_units[a].m_skill.Count; i++)
             {
-                // kind is never reset between skills. Once any skill carries 嗜血, every later skill
-                // in the list is also checked and paid as an Hp cost.
+                // kind is set for each skill: a skill with 嗜血 is checked against Hp.
+                kind = 0;
                 for (int j = 0; j < gameData.Skill[WhatSkill(m_units[a].m_skill[i].Name)].Special.Length; j++)
                 {
                     if (gameData.Skill[WhatSkill(m_units[a].m_skill[i].Name)].Special[j] == "嗜血")
@@ -599,7 +601,8 @@ public partial class GameManager : MonoBehaviour
                 {
                     target = new int[1];
                     int num2 = num1[UnityEngine.Random.Range(0, num1.Count)];
-                    if (kind == 0)
+                    // The chosen skill's own 嗜血 decides whether Mp or Hp pays.
+                    if (Array.IndexOf(gameData.Skill[WhatSkill(m_units[a].m_skill[num2].Name)].Special, "嗜血") < 0)
                     {
                         // The cost is read again from the table, so the equipment discount
                         // computed into skillmp does not apply to enemies.
@@ -668,7 +671,14 @@ public partial class GameManager : MonoBehaviour
         }
         if (BattleSkillMp(saveData.Skill[num].Name, saveData.Skill[num].Level, kind) == true)
         {
-            m_units[unitnow].Mp -= skillmp;
+            if (kind == 0)
+            {
+                m_units[unitnow].Mp -= skillmp;
+            }
+            else
+            {
+                m_units[unitnow].Hp -= skillmp;
+            }
             BattleSkillConfim(unitnow, saveData.Skill[num].Name);
         }
         else
@@ -701,9 +711,8 @@ public partial class GameManager : MonoBehaviour
                 }
             }
         }
-        // The check always compares against Mp, even for 嗜血 skills, whose cost the enemy path then
-        // takes from Hp instead.
-        if (m_units[unitnow].Mp >= skillmp)
+        // 嗜血 skills (kind 1) are checked against Hp, the others against Mp.
+        if ((kind == 0 ? m_units[unitnow].Mp : m_units[unitnow].Hp) >= skillmp)
         {
             return true;
         }

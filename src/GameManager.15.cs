@@ -426,10 +426,10 @@ public partial class GameManager : MonoBehaviour
                 this.ShowDemage(this.target[index2], num8);
                 this.m_units[this.target[index2]].Hp -= num8;
             }
-            // The counter check runs after all targets in this pass have been hit. It replaces
-            // this.target with the current actor and recurses, so any remaining repetitions of the
-            // outer loop, and the rest of this loop, now aim at the actor. Each matching manual
-            // entry rolls its own chance of level × 5%.
+            // The counter check runs after all targets in this pass have been hit. It aims
+            // this.target at the attacker for the recursive counter, then puts the targets back,
+            // so the remaining hits and counter checks keep them. Each matching manual entry
+            // rolls its own chance of level × 5%.
             for (int index2 = 0; index2 < this.target.Length; ++index2)
             {
                 int defender = this.target[index2];
@@ -441,13 +441,15 @@ public partial class GameManager : MonoBehaviour
                         {
                             if (this.m_units[defender].m_book[index4].Name == "离合参商" && UnityEngine.Random.Range(0f, 1f) < this.m_units[defender].m_book[index4].Level * 0.05f)
                             {
+                                int[] targets = this.target;
                                 this.target = new int[1];
-                                this.target[0] = this.unitnow;
+                                this.target[0] = who;
                                 this.UpdateAction(this.whatunit[defender], "<color=orange>婵娟一剑</color>");
                                 this.UpdateMessage(this.cuname(defender) + "触发了<color=orange>婵娟一剑</color>");
                                 // The counter hits for 3.2× the defender's base attack and can
                                 // itself trigger further counters through recursion.
                                 this.CalculateDemage(defender, this.BNAttack(defender) * 3.2f, 1);
+                                this.target = targets;
                             }
                         }
                     }

@@ -284,7 +284,8 @@ public partial class GameManager : MonoBehaviour
         }
 
         //装备
-        for (int i = 0; i < UnityEngine.Random.Range(1, Mathf.Clamp((isfuben + 1) / 2 + 1, 1, 7)); i++)
+        int count = UnityEngine.Random.Range(1, Mathf.Clamp((isfuben + 1) / 2 + 1, 1, 7));
+        for (int i = 0; i < count; i++)
         {
             CreateReward("装备", gameData.Equip[randomItem[UnityEngine.Random.Range(0, randomItem.Count)]].Name, rarity, 0);
         }

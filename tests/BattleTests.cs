@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,6 +16,20 @@ public class BattleTests : GameTest
 
     private static List<BattleUnit> Units { get { return Field<List<BattleUnit>>("m_units"); } }
     private static bool Over { get { return Manager.BattleEnd.activeSelf || Manager.PanelEnd.activeSelf; } }
+
+    private static void SetField(string name, object value)
+    {
+        typeof(GameManager).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Manager, value);
+    }
+
+    /// <summary>Four 少林铜人, everyone too slow to take a turn soon and the player out of reach of harm.</summary>
+    private static void SlowFourFight()
+    {
+        Do("call BattlePlot 30", "wait 0.1");
+        Units[0].m_hp = 1e9;
+        Units[0].Hp = 1e9;
+        foreach (BattleUnit u in Units) u.speed = 0;
+    }
 
     private static void Fight(string npc)
     {
@@ -73,6 +89,80 @@ public class BattleTests : GameTest
         Do("call PlayerAction item", "click Canvas/PanelBuis/#3/#0/#0/#0", "click Canvas/Box/#1/#1");
         Assert.Equal(System.Math.Min(201, Units[0].m_hp), Units[0].Hp, 3);
         Assert.Equal(2, Save.Item.Single(i => i.Name == "小还丹").Num);
+        Do("wait 1");
+        PlayerTurn();
+        Skill blood = Manager.gameData.Skill.Single(s => s.Name == "基础剑法");
+        blood.Special[0] = "嗜血";
+        Units[0].Mp = 0;
+        double hp = Units[0].Hp;
+        Do("call PlayerAction skill", "click Canvas/PanelBuis/#3/#0/#0/0", "click Canvas/Box/#1/#1");
+        Assert.Equal(hp - blood.Mp[Save.Skill[0].Level], Units[0].Hp, 3);
+        // The blood skill costs 13 of the 10 Hp left; the ordinary one, 8, is paid from Mp.
+        Units[1].m_skill = new List<BattleSkill> { new BattleSkill("基础剑法", 4), new BattleSkill("绵掌", 0) };
+        Units[1].m_hp = 20;
+        Units[1].Hp = 10;
+        Units[1].m_mp = 1000;
+        Units[1].Mp = 1000;
+        for (int i = 0; i < 3; i++) Do("call EnemyAction 1");
+        Assert.Equal(10, Units[1].Hp);
+    }
+
+    [Fact]
+    public void AFallenEnemyRollsItsRevivalOnceAndARisenOneShowsItsTurnIcon()
+    {
+        SlowFourFight();
+        Units[4].Hp = 0;
+        Do("wait 0.3");
+        Assert.False(Manager.BattleTurn.transform.GetChild(4).gameObject.activeSelf);
+        Units[4].Hp = 1;
+        Do("wait 0.3");
+        Assert.True(Manager.BattleTurn.transform.GetChild(4).gameObject.activeSelf);
+        // The four share one book list.
+        Units[1].m_book.Add(new BattleSkill("先天功", 5));
+        int risen = 0;
+        for (int round = 0; round < 4; round++)
+        {
+            for (int i = 1; i <= 3; i++) Units[i].Hp = 0;
+            Do("wait 1");
+            risen += Units.Skip(1).Take(3).Count(u => u.Hp > 0);
+        }
+        Assert.InRange(risen, 0, 5);
+    }
+
+    [Fact]
+    public void AConfusedTurnEndsOnceAndACounterLeavesTheOtherHitsOnTheirTargets()
+    {
+        SlowFourFight();
+        Units[1].speed = 2000;
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            // 40 layers, the most, confuse 40% of the turns. The player's gauge is held back.
+            for (int turn = 0; turn < 20 && !TextAt("Canvas/BattleMessage/#0/#0").Contains("触发了迷惑状态！"); turn++)
+            {
+                Units[1].m_buff.First(b => b.Name == "confuse").Layer = 40;
+                Field<List<float>>("turnx")[0] = 460;
+                Do("wait 1.5");
+            }
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("触发了迷惑状态！", TextAt("Canvas/BattleMessage/#0/#0"));
+        Assert.DoesNotContain("Exception", log.ToString());
+        Units[0].crit = 0;
+        for (int i = 1; i <= 2; i++)
+        {
+            Units[i].m_hp = 1e9;
+            Units[i].Hp = 1e9;
+            Units[i].dodge = Units[i].defense = 0;
+        }
+        Units[1].m_skill.Add(new BattleSkill("独孤九剑", 0));
+        Units[1].m_book.Add(new BattleSkill("离合参商", 20));
+        SetField("target", new[] { 1, 2 });
+        SetField("unitnow", 0);
+        Do("call CalculateDemage 0 100 2");
+        Assert.True(Units[2].m_hp - Units[2].Hp > 150);
     }
 
     [Fact]

@@ -63,7 +63,7 @@ public class MiniGameTests : GameTest
         int chips = Count("筹码");
         Do("call CasinoGame 1", "call CasinoAdd", "call CasinoAdd");
         Assert.Equal("下注：2", TextAt("Canvas/PanelCasino/#1/#5"));
-        for (int round = 0; round < 10 && Field<int>("casinopoint") > 0; round++) Do("call CasinoCaiQuan 石头");
+        for (int round = 0; round < 30 && Field<int>("casinopoint") > 0; round++) Do("call CasinoCaiQuan 石头");
         int wins = int.Parse(System.Text.RegularExpressions.Regex.Match(TextAt("Canvas/PanelCasino/#1/#4/#3"), "你赢了(\\d)局").Groups[1].Value);
         Assert.Equal(wins >= 2 ? chips + 4 : chips - 6, Count("筹码"));
         Do("call CloseCasino");

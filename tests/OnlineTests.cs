@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using cn.bmob.api;
 using cn.bmob.io;
@@ -165,6 +166,17 @@ public class OnlineTests : GameTest
         Assert.True(Save.Character.Money > money);
         Assert.True(Manager.PanelReward.activeSelf);
         Assert.NotEqual(0, Manager.PanelReward.transform.GetChild(1).GetChild(2).childCount);
+        typeof(GameManager).GetField("isfuben", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Manager, 8);
+        MethodInfo reward = typeof(GameManager).GetMethod("FubenReward", BindingFlags.NonPublic | BindingFlags.Instance);
+        int equips = 0;
+        for (int i = 0; i < 2000; i++)
+        {
+            reward.Invoke(Manager, null);
+            Engine.Frame(0.05f);
+            equips += Manager.PanelReward.transform.GetChild(1).GetChild(2).Cast<Transform>().Count(t => t.name == "装备");
+        }
+        // One to four pieces, evenly: 2.5 on average.
+        Assert.InRange(equips / 2000.0, 2.36, 2.64);
     }
 
     [Fact]

@@ -74,8 +74,11 @@ public class TownTests : GameTest
     {
         Do("call OpenArena");
         Assert.StartsWith("当前胜场：0", Manager.Arenatext.text);
+        foreach (Skill skill in Manager.gameData.Skill.Where(s => s.Name != "大嵩阳神掌"))
+            for (int i = 0; i < skill.Mp.Length; i++) skill.Mp[i] = 1000;
         Do("call StartArena", "wait 0.1");
         Assert.Equal(5, Field<System.Collections.Generic.List<BattleUnit>>("m_units").Count);
+        Assert.All(Field<System.Collections.Generic.List<BattleUnit>>("m_units").Skip(1), u => Assert.Equal("大嵩阳神掌", u.m_skill.Single().Name));
         Do("call BattleQuit");
         Save.Character.Money = 400;
         Do("call PeiLian");
