@@ -561,6 +561,7 @@ public partial class GameManager : MonoBehaviour {
             yield return new WaitForEndOfFrame();
         }
         PanelLetter.transform.GetChild(1).GetChild(1).GetChild(0).GetComponent<Text>().text = www.text;
+        www.Dispose();
     }
 
     /// <summary>

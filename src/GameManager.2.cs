@@ -367,7 +367,6 @@ public partial class GameManager : MonoBehaviour
         {
             user.username = accinput.text;
             user.password = passinput.text;
-            user.mima = passinput.text;
             user.name = "江湖中人" + UnityEngine.Random.Range(0, 1000);
             user.money = saveData.Character.Money;
             user.booknum = saveData.Book.Count;
@@ -452,12 +451,12 @@ public partial class GameManager : MonoBehaviour
                     }
                     user = BmobUser.CurrentUser as GameUser;
                     PlayerPrefs.SetString("account", accinput.text);
-                    PlayerPrefs.SetString("password", passinput.text);
+                    // Only the account is remembered; an empty password replaces one kept before.
+                    PlayerPrefs.SetString("password", "");
                     if (user.isblock != "1")
                     {
                         if (user.isblock == null)
                         {
-                            user.isblock = "0";
                             userother = new GameTable();
                             userother.username = user.username;
                             userother.dateTime = DateTime.Now.ToShortDateString();
@@ -474,6 +473,9 @@ public partial class GameManager : MonoBehaviour
                                 else
                                 {
                                     print("保存成功, @" + resp1.createdAt);
+                                    // Marked only once the row exists, so a failed create is tried
+                                    // again at the next login.
+                                    user.isblock = "0";
                                 }
                             });
                         }

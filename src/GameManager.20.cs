@@ -379,6 +379,7 @@ public partial class GameManager : MonoBehaviour {
                 InfoShow("系统时间异常！");
             }            
         }
+        www.Dispose();
     }
     IEnumerator WaitQuit()
     {

@@ -216,6 +216,7 @@ public partial class GameManager : MonoBehaviour
     {
         StreamReader sr = new StreamReader(Application.streamingAssetsPath + "/GameData.json");
         string s = ConductEncryption(sr.ReadToEnd(), damn);
+        sr.Close();
 
         FileInfo t = new FileInfo(Application.dataPath + "/GameData1.json");
         StreamWriter sw = t.CreateText();
@@ -310,7 +311,10 @@ public partial class GameManager : MonoBehaviour
     void LoadGame()
     {
         StreamReader sr = new StreamReader(Application.persistentDataPath + "/MySave" + PlayerPrefs.GetString("loadname") + ".json");
-        string s = ConductDecrypt(sr.ReadToEnd(), damn);
+        // Closed before decrypting, so a save that fails to decrypt or parse leaves no open file.
+        string s = sr.ReadToEnd();
+        sr.Close();
+        s = ConductDecrypt(s, damn);
         saveData = JsonMapper.ToObject<SaveData>(s);
 
         //NPC更新
@@ -441,7 +445,6 @@ public partial class GameManager : MonoBehaviour
 
         // The map name was stored into saveData.Mapname just before serialising in SaveGame.
         MapConfim(saveData.Mapname);
-        sr.Close();
 
         // isload is reset so that the next scene start opens character creation unless LoadConfim
         // sets it again.

@@ -802,31 +802,30 @@ public partial class GameManager : MonoBehaviour
                 if (exception != null)
                 {
                     print("上传失败, 失败原因为： " + exception.Message);
+                    InfoShow("上传失败！");
                 }
                 else
                 {
                     print("上传成功，返回数据： " + resp.ToString());
-                    // The uploaded file reference is stored on the user so the next UpdateUser
-                    // call carries it to the user record.
+                    // The uploaded file reference is stored on the user, and the user record is
+                    // updated only then, so it carries the reference; its result decides whether
+                    // "上传成功" or "上传失败" is shown.
                     user.File = resp;
-                }
-            });
+                    Bmob.UpdateUser(user.objectId, user, user.sessionToken, (resp1, updateException) =>
+                    {
+                        if (updateException != null)
+                        {
+                            print("保存失败, 失败原因为： " + updateException.Message);
+                            InfoShow("上传失败！");
+                            return;
+                        }
+                        else
+                        {
+                            InfoShow("上传成功！");
+                        }
 
-            // This update is sent right away rather than from inside the upload callback, and its
-            // result alone decides whether "上传成功" or "上传失败" is shown.
-            Bmob.UpdateUser(user.objectId, user, user.sessionToken, (resp, updateException) =>
-            {
-                if (updateException != null)
-                {
-                    print("保存失败, 失败原因为： " + updateException.Message);
-                    InfoShow("上传失败！");
-                    return;
+                    });
                 }
-                else
-                {
-                    InfoShow("上传成功！");
-                }
-
             });
         }
         else

@@ -56,6 +56,7 @@ public class OnlineTests : GameTest
         LogIn();
         Assert.Equal("登陆成功！", Info());
         Assert.Equal("xiaoxia", PlayerPrefs.GetString("account"));
+        Assert.Equal("", PlayerPrefs.GetString("password"));
         LogIn();
         Assert.Equal("你已登录！", Info());
         var store = (JsonObject)JsonNode.Parse(File.ReadAllText(StorePath));
@@ -137,6 +138,8 @@ public class OnlineTests : GameTest
         Assert.Equal("精力不足！", Info());
         Do("call BmobTradeOpen", "call BmobTradeSwitch");
         Assert.StartsWith("请等待", Info());
+        Do("call BmobSave");
+        Assert.Equal("上传失败！", Info());
         Do("call SaveQuick", "call SaveShow", "click Canvas/PanelSave/#1/#0/快速存档/#1", "call BmobSave");
         Assert.Equal("上传成功！", Info());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "bmob_files", "MySave快速存档.json")));
@@ -255,6 +258,6 @@ public class OnlineTests : GameTest
         Do("type Canvas/userinput 大侠", "call BmobUpdate");
         GameUser user = null;
         Manager.MainCamera.GetComponent<BmobUnity>().Login<GameUser>("xiaoxia", "123456", (r, e) => user = r);
-        Assert.Equal(new object[] { "大侠", "1000", "123456", "0" }, new object[] { user.name, user.money.ToString(), user.mima, user.isblock });
+        Assert.Equal(new object[] { "大侠", "1000", null, "0" }, new object[] { user.name, user.money.ToString(), user.mima, user.isblock });
     }
 }

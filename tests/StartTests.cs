@@ -92,6 +92,12 @@ public class StartTests : GameTest
         first = Save.Mission.Single(m => m.Name == "初来乍到");
         Assert.Equal(new[] { "2", "进行中", "主线任务" }, new[] { "" + first.Step, first.State, first.Kind });
         Assert.Equal(new[] { "7", "2", "武功：太祖长拳" }, new[] { "" + Save.Skill[0].Use, "" + Save.Skill[0].Level, Save.Skill[0].Effect });
+        string bad = Path.Combine(Application.persistentDataPath, "MySave坏档.json");
+        File.WriteAllText(bad, "x");
+        Do("call SaveShow", "click Canvas/PanelSave/#1/#0/坏档/#1", "call LoadConfim", "call HaHa");
+        // Neither file read is left open.
+        foreach (string read in new[] { bad, Path.Combine(Application.streamingAssetsPath, "GameData.json") })
+            using (new FileStream(read, FileMode.Open, FileAccess.Read, FileShare.None)) { }
     }
 
     [Fact]

@@ -168,7 +168,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads a local path or file:// URL at once; any other URL gives empty text (no network).</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -178,6 +178,9 @@ namespace UnityEngine
 
         public bool isDone { get { return true; } }
         public string text { get; }
+
+        /// <summary>Nothing is held once the text is read.</summary>
+        public void Dispose() { }
     }
 
     public class Sprite : Object { }
