@@ -166,7 +166,8 @@ public class StoryPanel : MonoBehaviour
 
     void InitMap(string name)
     {
-        mapList.Clear();
+        // A new list: clearing would empty the cells of the level entered before.
+        mapList = new List<MapData>();
         foreach (var item in maps)
         {
             if (item.Name == name)

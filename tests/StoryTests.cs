@@ -79,8 +79,9 @@ public class StoryTests : GameTest
         Story.storyInput.text = "[{\"Name\":1";
         Do("call LoadImport");
         Assert.Equal("导入脚本失败！", Info());
-        Do("click " + Panel + "/chooseTrans/#0");
+        Do("click " + Panel + "/chooseTrans/#0", "click " + Panel + "/chooseTrans/#0");
         Assert.Equal("牛家村试炼", TextAt(Panel + "/mapNameText"));
+        Assert.Equal("场景目标：0/2", TextAt(Panel + "/nowTargetText"));
         string level = "[{\"Name\":\"自定义\",\"Star\":2,\"MapList\":[{\"Name\":\"空地\",\"X\":0,\"Y\":0,\"Content\":[{\"Name\":\"木头人\",\"CanBattle\":true}]}]}]";
         Story.storyInput.text = level;
         Do("call LoadImport", "click " + Panel + "/chooseTrans/#0");
