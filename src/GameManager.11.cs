@@ -259,9 +259,8 @@ public partial class GameManager : MonoBehaviour
 
     /// <summary>
     /// Flips a card. Clicks on a face that is already showing, or while a mismatched card is
-    /// closing, are ignored. The evaluation below
-    /// runs only when an even number of faces are up, which is when a second card has just been
-    /// turned.
+    /// closing, are ignored. The evaluation below runs only when an even number of faces are up,
+    /// which is when a second card has just been turned.
     /// </summary>
     private void HerbShowCard(GameObject a)
     {
