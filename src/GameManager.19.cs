@@ -219,22 +219,22 @@ public partial class GameManager : MonoBehaviour
         if (Tmp.name.Contains("Market"))//购买界面
         {
             string tmp = Tmp.name;
-            // In buy mode the button is named "Market" + index, and gongjuren keeps that
+            // In buy mode the button is named "Market" + index, and goodsindex keeps that
             // MarketGoods index for the confirm dialog.
-            gongjuren = int.Parse(tmp.Replace("Market", string.Empty));
+            goodsindex = int.Parse(tmp.Replace("Market", string.Empty));
             PanelMarket.transform.GetChild(9).gameObject.SetActive(true);
             PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Slider>().value = 0;
             int num = 0;
             // The slider maximum is the smaller of what the money affords and the free depot
             // space. Example: Money 1000 at price 30 affords 33; with Depotnum 50 and 20 units
             // held, only 30 fit, so the maximum is 30.
-            if (saveData.Character.Money / saveData.MarketGoods[gongjuren].Num + MarketNum() > saveData.Depotnum)
+            if (saveData.Character.Money / saveData.MarketGoods[goodsindex].Num + MarketNum() > saveData.Depotnum)
             {
                 num = saveData.Depotnum - MarketNum();
             }
             else
             {
-                num = saveData.Character.Money / saveData.MarketGoods[gongjuren].Num;
+                num = saveData.Character.Money / saveData.MarketGoods[goodsindex].Num;
             }
             // The slider resets to 0 before its maximum is set, so a previous purchase amount
             // never carries over.
@@ -249,25 +249,25 @@ public partial class GameManager : MonoBehaviour
             string tmp = Tmp.name;
 
             // In sell mode the button is named "Depot" + goods name. The last depot entry with
-            // that name wins. With no match, gongjuren keeps whatever value it already had.
+            // that name wins. With no match, goodsindex keeps whatever value it already had.
             for (int i = 0; i < saveData.DepotGoods.Count; i++)
             {
                 if (saveData.DepotGoods[i].Name == tmp.Replace("Depot", string.Empty))
                 {
-                    gongjuren = i;
+                    goodsindex = i;
                 }
             }
             // Goods can be sold only if today's market lists them, and at most the whole held
             // stack can be sold.
             for (int i = 0; i < saveData.MarketGoods.Count; i++)
             {
-                if (saveData.DepotGoods[gongjuren].Name == saveData.MarketGoods[i].Name)
+                if (saveData.DepotGoods[goodsindex].Name == saveData.MarketGoods[i].Name)
                 {
                     right = true;
 
                     PanelMarket.transform.GetChild(10).gameObject.SetActive(true);
                     PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Slider>().value = 0;
-                    PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Slider>().maxValue = saveData.DepotGoods[gongjuren].Num;
+                    PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Slider>().maxValue = saveData.DepotGoods[goodsindex].Num;
                     PanelMarket.transform.GetChild(10).GetChild(0).GetComponent<UnityEngine.UI.Text>().text = "出售：0\n获得：0";
                 }
             }

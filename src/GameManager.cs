@@ -20,7 +20,7 @@ using System.Net.NetworkInformation;
 public partial class GameManager : MonoBehaviour
 {
     private float gameversion=0.38f;
-    private int hahahaha = 100;
+    private int versionnumber = 100;
     private BmobUnity Bmob;
 
     private GameUser user = new GameUser();
@@ -83,7 +83,7 @@ public partial class GameManager : MonoBehaviour
     public GameObject PanelTest;
     public GameObject SceneContent;
 
-    private string damn = "YOUR_SAVE_KEY_32_CHARACTERS_HERE";
+    private string savekey = "YOUR_SAVE_KEY_32_CHARACTERS_HERE";
 
     //NPC描述面板
     public GameObject PanelNpcDescription;
@@ -117,7 +117,7 @@ public partial class GameManager : MonoBehaviour
     public GameObject PanelDialogue;
     public GameObject PanelUis;
     private string interectname;
-    private CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[] startstats = new CodeStage.AntiCheat.ObscuredTypes.ObscuredInt[13];
+    private ObscuredInt[] startstats = new ObscuredInt[13];
     #endregion
 
     private static Dictionary<string, int> aqx;
@@ -303,7 +303,7 @@ public partial class GameManager : MonoBehaviour
     private GameObject Tmp;
     public string MapName;
     public string presentpanel;
-    private int gongjuren;
+    private int goodsindex;
     private int sellindex;
     public Dropdown equipsellrarity;
     public Dropdown equipselllevel;
@@ -322,11 +322,11 @@ public partial class GameManager : MonoBehaviour
     //单设备账号数量是否被限制
     private bool bmobblock;
     #endregion
-    private float checktime;
+    private float cheatchecktime;
     public GameObject PanelCheck;
     private bool ischeat;
-    private float checktime1;
-    private float checktime2;
+    private float networkchecktime;
+    private float tradeswitchtime;
 
     /// <summary>
     /// Lists installed Android packages through JNI and compares each name exactly. The first name
@@ -334,7 +334,7 @@ public partial class GameManager : MonoBehaviour
     /// coroutine is started per call. This only works in the Android player, because
     /// AndroidJavaClass needs the Java runtime.
     /// </summary>
-    private void Eat()
+    private void CheckCheatApps()
     {
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
@@ -445,7 +445,7 @@ public partial class GameManager : MonoBehaviour
         {
             Debug.Log(msg);
         });
-        StartCoroutine(Views());
+        StartCoroutine(CheckDeviceLimit());
         #endregion
     }
 
@@ -454,7 +454,7 @@ public partial class GameManager : MonoBehaviour
     /// address shows too many accounts. A failed query only prints the error and leaves bmobblock
     /// unchanged.
     /// </summary>
-    private IEnumerator Views()
+    private IEnumerator CheckDeviceLimit()
     {
         // The per-device account check runs once, five seconds after Start. Until its response
         // arrives, bmobblock keeps its default of false.
@@ -469,9 +469,8 @@ public partial class GameManager : MonoBehaviour
             else
             {
                 
-                List<LimitTable> views = new List<LimitTable>();
                 //实现数据信息
-                views = resp.results;
+                List<LimitTable> views = resp.results;
 
                 for (int i = 0; i < views.Count; i++)
                 {
@@ -617,9 +616,8 @@ public partial class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    List<GameUser> users = new List<GameUser>();
                     //实现数据信息
-                    users = resp.results;
+                    List<GameUser> users = resp.results;
 
                     PanelChart.SetActive(true);
                     for (int i = 0; i < users.Count; i++)
@@ -714,10 +712,10 @@ public partial class GameManager : MonoBehaviour
         {
             tables.Account = user.name;
         }
-        // The message text goes into Password and the sender's username into ZhangHao.
-        // BmobChatUpdate shows Account followed by Password, so those two fields carry the
+        // The message text goes into Message and the sender's username into ZhangHao.
+        // BmobChatUpdate shows Account followed by Message, so those two fields carry the
         // displayed name and text.
-        tables.Password = chatinput.text;
+        tables.Message = chatinput.text;
         tables.ZhangHao = user.username;
 
         Bmob.Create("MyGameTable", tables, (resp, exception) =>
@@ -777,9 +775,9 @@ public partial class GameManager : MonoBehaviour
                 // the bottom.
                 for (int i = chats.Count - 1; i >= 0; i--)
                 {
-                    GameObject Prefabs = (GameObject)Resources.Load("MessageChat", typeof(GameObject));//预设自己控件的预设体
-                    GameObject allText = (GameObject)Instantiate(Prefabs, PanelChat.transform.GetChild(3).GetChild(0).GetChild(0));
-                    allText.GetComponent<Text>().text = chats[i].Account + "：" + chats[i].Password;
+                    GameObject prefab = (GameObject)Resources.Load("MessageChat", typeof(GameObject));//预设自己控件的预设体
+                    GameObject allText = Instantiate(prefab, PanelChat.transform.GetChild(3).GetChild(0).GetChild(0));
+                    allText.GetComponent<Text>().text = chats[i].Account + "：" + chats[i].Message;
                 }
 
                 PanelCheck.SetActive(false);

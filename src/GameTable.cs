@@ -7,7 +7,7 @@ using cn.bmob.io;
 public class GameTable : BmobTable
 {
 	/// <summary>
-	/// Must match the table name on the Bmob server. MyGameTable uses the same name.
+	/// Must match the table name on the Bmob server.
 	/// </summary>
 	public const string TABLENAME = "GameTable";
 

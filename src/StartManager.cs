@@ -27,8 +27,8 @@ public class StartManager : MonoBehaviour
         List<string> saves = GetFileName(Application.persistentDataPath, ".json");
         for (int i = 0; i < saves.Count; i++)
         {
-            GameObject tt = (GameObject) Resources.Load("GuajiCard", typeof(GameObject));
-            GameObject card = Instantiate(tt, PanelSave.transform.GetChild(1).GetChild(0));
+            GameObject prefab = (GameObject) Resources.Load("GuajiCard", typeof(GameObject));
+            GameObject card = Instantiate(prefab, PanelSave.transform.GetChild(1).GetChild(0));
             // The card name carries the save key LoadConfim reads back, so "MySave3.json" becomes
             // "3".
             card.name = saves[i].Replace("MySave", string.Empty).Replace(".json", string.Empty);
@@ -54,10 +54,10 @@ public class StartManager : MonoBehaviour
     {
         List<string> allFileName = new List<string>();
 
-        var Dir = new DirectoryInfo(dir);
+        var directory = new DirectoryInfo(dir);
         // Extension includes the dot, so ext must too. Case is ignored, and "MySave" may appear
         // anywhere in the name.
-        foreach (var fileInfo in Dir.GetFiles())
+        foreach (var fileInfo in directory.GetFiles())
             if (fileInfo.Extension.ToUpper() == ext.ToUpper() && fileInfo.Name.Contains("MySave"))
                 allFileName.Add(fileInfo.Name);
 

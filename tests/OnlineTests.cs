@@ -245,7 +245,7 @@ public class OnlineTests : GameTest
     public void EveryTableRoundTripsThroughTheStore()
     {
         RoundTrip(new GameTable { username = "u", dateTime = "d", point = "1", wulin = "2", trade = "3", sell = "4" });
-        RoundTrip(new MyGameTable { Account = "a", Password = "p", ZhangHao = "z" });
+        RoundTrip(new MyGameTable { Account = "a", Message = "p", ZhangHao = "z" });
         RoundTrip(new LimitTable { Account = "a", Identity = "i", Times = "3" });
         RoundTrip(new ControllerTable { notice = "n", baoku = "b", baokuprice = "9" });
         var mail = new EmailTable { isnew = "1", account = "a", time = "t", title = "标题", content = "内容" };

@@ -14,7 +14,7 @@ public partial class GameManager : MonoBehaviour
 {
     public void BmobTrade()
     {
-        Bmob.UpdateUser(user.objectId, user, user.sessionToken, (UpdateCallbackData hasp, BmobException updateException) =>
+        Bmob.UpdateUser(user.objectId, user, user.sessionToken, (UpdateCallbackData resp, BmobException updateException) =>
         {
             if (updateException != null)
             {
@@ -26,9 +26,9 @@ public partial class GameManager : MonoBehaviour
     }
     public void BmobTradeSwitch()
     {
-        if (checktime2 < 30)
+        if (tradeswitchtime < 30)
         {
-            InfoShow("请等待" + (30 - checktime2) + "秒");
+            InfoShow("请等待" + (30 - tradeswitchtime) + "秒");
         }
     }
     public void NoticeOpen()
@@ -273,11 +273,11 @@ public partial class GameManager : MonoBehaviour
         {
             rarity = Rarity[5];
         }
-        int cz = isfuben * 5 + 40;
+        int maxlevel = isfuben * 5 + 40;
         List<int> randomItem = new List<int>();
         for (int i = 0; i < gameData.Equip.Count; i++)
         {
-            if (gameData.Equip[i].Level <= cz && gameData.Equip[i].Level >= cz - 10)
+            if (gameData.Equip[i].Level <= maxlevel && gameData.Equip[i].Level >= maxlevel - 10)
             {
                 randomItem.Add(i);
             }
@@ -423,14 +423,14 @@ public partial class GameManager : MonoBehaviour
             if (accinput.text != string.Empty && passinput.text != string.Empty)
             {
                 BmobQuery query1 = new BmobQuery();
-                Bmob.Find("ControllerTable", query1, (QueryCallbackData<ControllerTable> hh, BmobException ee) =>
+                Bmob.Find("ControllerTable", query1, (QueryCallbackData<ControllerTable> resp1, BmobException exception1) =>
                 {
-                    if (ee != null)
+                    if (exception1 != null)
                     {
-                        print("查询失败, 失败原因为： " + ee.Message);
+                        print("查询失败, 失败原因为： " + exception1.Message);
                         return;
                     }
-                    if (int.Parse(hh.results[1].notice) != hahahaha)
+                    if (int.Parse(resp1.results[1].notice) != versionnumber)
                     {
                         OpenCheck("请更新版本");
                         StartCoroutine(WaitQuit());
@@ -508,7 +508,7 @@ public partial class GameManager : MonoBehaviour
                         InfoShow("登陆成功！");
                         print("登录成功, @" + resp.username + "(" + resp.name + ")");
                         isLogin = true;
-                        Bmob.UpdateUser(user.objectId, user, user.sessionToken, (UpdateCallbackData hasp, BmobException updateException) =>
+                        Bmob.UpdateUser(user.objectId, user, user.sessionToken, (UpdateCallbackData updateResp, BmobException updateException) =>
                         {
                             if (updateException != null)
                             {
@@ -557,9 +557,6 @@ public partial class GameManager : MonoBehaviour
         StartCoroutine(InitializeData(path));
         TGSDK.Initialize("YOUR_TGSDK_APP_ID");
         TGSDK.PreloadAd();
-        TGSDK.AdShowSuccessCallback = (scene, name) => {};
-        TGSDK.AdShowFailedCallback = (scene, name, error) => {};
-        TGSDK.AdCloseCallback = (scene, name, award) => {};
         TGSDK.AdClickCallback = (scene, name) => {};
         TGSDK.AdShowSuccessCallback = OnAdShowSuccess;
         TGSDK.AdShowFailedCallback = OnAdShowFailed;
@@ -709,7 +706,7 @@ public partial class GameManager : MonoBehaviour
     }
     private void UnUseNpc()
     {
-        string fileRoot = string.Format("{0}", @"E:/Resources");
+        string fileRoot = @"E:/Resources";
         if (System.IO.Directory.Exists(fileRoot))
         {
             DirectoryInfo direction = new DirectoryInfo(fileRoot);
@@ -767,7 +764,7 @@ public partial class GameManager : MonoBehaviour
     }
     private void UnUseBook()
     {
-        string fileRoot = string.Format("{0}", @"E:/Resources");
+        string fileRoot = @"E:/Resources";
         if (System.IO.Directory.Exists(fileRoot))
         {
             DirectoryInfo direction = new DirectoryInfo(fileRoot);
@@ -831,7 +828,7 @@ public partial class GameManager : MonoBehaviour
     }
     private void UnUseSkill()
     {
-        string fileRoot = string.Format("{0}", @"E:/Resources");
+        string fileRoot = @"E:/Resources";
         if (System.IO.Directory.Exists(fileRoot))
         {
             DirectoryInfo direction = new DirectoryInfo(fileRoot);

@@ -101,7 +101,7 @@ public partial class GameManager : MonoBehaviour {
         PanelMarket.transform.GetChild(7).GetChild(2).GetComponent<Text>().text = str;
     }
     /// <summary>
-    /// Buys the slider quantity of market item gongjuren at its current price (Num holds the price
+    /// Buys the slider quantity of market item goodsindex at its current price (Num holds the price
     /// on market goods). A maxValue of 0 means nothing can be bought.
     /// </summary>
     public void MarketPurchase()
@@ -122,13 +122,13 @@ public partial class GameManager : MonoBehaviour {
                 // Merging into an existing depot entry keeps Price as the weighted average cost,
                 // in integer division. Example: 10 held at 50 plus 5 bought at 80 gives
                 // (500+400)/15 = 60.
-                if (saveData.MarketGoods[gongjuren].Name == saveData.DepotGoods[i].Name)
+                if (saveData.MarketGoods[goodsindex].Name == saveData.DepotGoods[i].Name)
                 {                    
                     isadd = true;
-                    saveData.DepotGoods[i].Price = (saveData.DepotGoods[i].Num * saveData.DepotGoods[i].Price + saveData.MarketGoods[gongjuren].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value) / (saveData.DepotGoods[i].Num + (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value);
+                    saveData.DepotGoods[i].Price = (saveData.DepotGoods[i].Num * saveData.DepotGoods[i].Price + saveData.MarketGoods[goodsindex].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value) / (saveData.DepotGoods[i].Num + (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value);
                     saveData.DepotGoods[i].Num += (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value;
-                    saveData.Character.Money -= saveData.MarketGoods[gongjuren].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value;
-                    InfoShow("购买成功，花费"+ saveData.MarketGoods[gongjuren].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "金钱");
+                    saveData.Character.Money -= saveData.MarketGoods[goodsindex].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value;
+                    InfoShow("购买成功，花费"+ saveData.MarketGoods[goodsindex].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "金钱");
                 }
             }
             if (!isadd)
@@ -137,9 +137,9 @@ public partial class GameManager : MonoBehaviour {
                 // is not checked here.
                 if (saveData.DepotGoods.Count<5)
                 {
-                    saveData.DepotGoods.Add(new DepotGoods(saveData.MarketGoods[gongjuren].Name, saveData.MarketGoods[gongjuren].Num, (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value));
-                    saveData.Character.Money -= saveData.MarketGoods[gongjuren].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value;
-                    InfoShow("购买成功，花费" + saveData.MarketGoods[gongjuren].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "金钱");
+                    saveData.DepotGoods.Add(new DepotGoods(saveData.MarketGoods[goodsindex].Name, saveData.MarketGoods[goodsindex].Num, (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value));
+                    saveData.Character.Money -= saveData.MarketGoods[goodsindex].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value;
+                    InfoShow("购买成功，花费" + saveData.MarketGoods[goodsindex].Num * (int)PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "金钱");
                 }
                 else
                 {
@@ -154,7 +154,7 @@ public partial class GameManager : MonoBehaviour {
         }        
     }
     /// <summary>
-    /// Sells the slider quantity of depot item gongjuren at the matching market price. Money is
+    /// Sells the slider quantity of depot item goodsindex at the matching market price. Money is
     /// credited after the entry may have been removed, so the removal must not move before the
     /// price lookup.
     /// </summary>
@@ -164,14 +164,14 @@ public partial class GameManager : MonoBehaviour {
         {
             for (int i = 0; i < saveData.MarketGoods.Count; i++)
             {
-                if (saveData.DepotGoods[gongjuren].Name == saveData.MarketGoods[i].Name)
+                if (saveData.DepotGoods[goodsindex].Name == saveData.MarketGoods[i].Name)
                 {
-                    saveData.DepotGoods[gongjuren].Num -= (int)PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;                    
+                    saveData.DepotGoods[goodsindex].Num -= (int)PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;                    
                     // An entry that reaches zero is dropped from the depot and its UI row (Tmp) is
                     // destroyed.
-                    if (saveData.DepotGoods[gongjuren].Num <= 0)
+                    if (saveData.DepotGoods[goodsindex].Num <= 0)
                     {
-                        saveData.DepotGoods.RemoveAt(gongjuren);
+                        saveData.DepotGoods.RemoveAt(goodsindex);
                         Destroy(Tmp);
                     }
                     saveData.Character.Money += (int)(PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value * saveData.MarketGoods[i].Num);
@@ -233,24 +233,24 @@ public partial class GameManager : MonoBehaviour {
         }
         if (PanelMarket.transform.GetChild(9).gameObject.activeInHierarchy)
         {
-            PanelMarket.transform.GetChild(9).GetChild(0).GetComponent<Text>().text = "购买：" + PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n花费：" + PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value*saveData.MarketGoods[gongjuren].Num;
+            PanelMarket.transform.GetChild(9).GetChild(0).GetComponent<Text>().text = "购买：" + PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n花费：" + PanelMarket.transform.GetChild(9).GetChild(1).GetChild(0).GetComponent<Slider>().value*saveData.MarketGoods[goodsindex].Num;
         }
         if (PanelMarket.transform.GetChild(10).gameObject.activeInHierarchy)
         {
             for (int i=0;i< saveData.MarketGoods.Count;i++)
             {
-                if (saveData.DepotGoods[gongjuren].Name== saveData.MarketGoods[i].Name)
+                if (saveData.DepotGoods[goodsindex].Name== saveData.MarketGoods[i].Name)
                 {
                     // Compares the average cost with the market price to show loss or profit per
                     // unit times quantity. Example: cost 60, price 50, selling 4 shows a loss of
                     // 40.
-                    if (saveData.DepotGoods[gongjuren].Price>= saveData.MarketGoods[i].Num)
+                    if (saveData.DepotGoods[goodsindex].Price>= saveData.MarketGoods[i].Num)
                     {
-                        PanelMarket.transform.GetChild(10).GetChild(0).GetComponent<Text>().text = "出售：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n获得：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value* saveData.MarketGoods[i].Num+ "\n亏损：" + (saveData.DepotGoods[gongjuren].Price - saveData.MarketGoods[i].Num)* PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;
+                        PanelMarket.transform.GetChild(10).GetChild(0).GetComponent<Text>().text = "出售：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n获得：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value* saveData.MarketGoods[i].Num+ "\n亏损：" + (saveData.DepotGoods[goodsindex].Price - saveData.MarketGoods[i].Num)* PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;
                     }
                     else
                     {
-                        PanelMarket.transform.GetChild(10).GetChild(0).GetComponent<Text>().text = "出售：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n获得：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value* saveData.MarketGoods[i].Num+ "\n盈利：" + (saveData.MarketGoods[i].Num - saveData.DepotGoods[gongjuren].Price)*PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;
+                        PanelMarket.transform.GetChild(10).GetChild(0).GetComponent<Text>().text = "出售：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value + "\n获得：" + PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value* saveData.MarketGoods[i].Num+ "\n盈利：" + (saveData.MarketGoods[i].Num - saveData.DepotGoods[goodsindex].Price)*PanelMarket.transform.GetChild(10).GetChild(1).GetChild(0).GetComponent<Slider>().value;
                     }
                 }
             }
@@ -278,14 +278,14 @@ public partial class GameManager : MonoBehaviour {
     /// logged in it records a per-device strike in LimitTable and overwrites the user's record with
     /// marker values.
     /// </summary>
-    IEnumerator Wtf()
+    IEnumerator ReportCheat()
     {
         InfoShow("检测到异常行为！");
         if (isLogin)
         {
-            BmobQuery bQ = new BmobQuery();
-            bQ.WhereEqualTo("Identity", SystemInfo.deviceUniqueIdentifier);
-            Bmob.Find<LimitTable>("LimitTable", bQ, (resp, exception) =>
+            BmobQuery query1 = new BmobQuery();
+            query1.WhereEqualTo("Identity", SystemInfo.deviceUniqueIdentifier);
+            Bmob.Find<LimitTable>("LimitTable", query1, (resp, exception) =>
             {
                 if (null != exception)
                 {
@@ -368,8 +368,7 @@ public partial class GameManager : MonoBehaviour {
             // The first two characters of the response are skipped and the rest is read as Unix
             // epoch milliseconds.
             string source = www.text.Substring(2);
-            DateTime converted = DateTime.MinValue;
-            converted = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(System.Convert.ToDouble(source));
+            DateTime converted = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(System.Convert.ToDouble(source));
             // Only a clock running ahead is caught. A clock set behind gives a negative span and
             // passes.
             TimeSpan sp = DateTime.Now - converted;
@@ -402,12 +401,12 @@ public partial class GameManager : MonoBehaviour {
             StartCoroutine(WaitQuit());
         }
         // Each timer counts up to its limit, acts once, then resets to 0.
-        if (checktime<10)
+        if (cheatchecktime<10)
         {
-            checktime += Time.deltaTime;
-            if (checktime>= 10)
+            cheatchecktime += Time.deltaTime;
+            if (cheatchecktime>= 10)
             {
-                Eat();
+                CheckCheatApps();
                 // Hard stat ceilings. Exceeding any one of them is treated as cheating.
                 if (saveData.Character.Money >= 999999999 || ItemCheck("寻宝券", 999) ||  saveData.Character.Hplimit > 5000000 || saveData.Character.Mplimit > 5000000 || saveData.Character.Attack > 700000 || saveData.Character.Defend > 700000 || saveData.Character.Speed > 25000 || saveData.Character.Fame > 99999)
                 {
@@ -417,18 +416,18 @@ public partial class GameManager : MonoBehaviour {
                 
                 if (ischeat)
                 {
-                    StartCoroutine(Wtf());
+                    StartCoroutine(ReportCheat());
                     OpenCheck("检测到异常行为");
                 }
-                checktime = 0;
+                cheatchecktime = 0;
             }
         }
         // Without a network the check panel stays open. With a network it closes and the clock
         // check starts.
-        if (checktime1<1.5f)
+        if (networkchecktime<1.5f)
         {
-            checktime1 += Time.deltaTime;
-            if (checktime1>=1.5f)
+            networkchecktime += Time.deltaTime;
+            if (networkchecktime>=1.5f)
             {
                 if (!IsNetworkReachability())
                 {
@@ -439,13 +438,13 @@ public partial class GameManager : MonoBehaviour {
                     PanelCheck.SetActive(false);
                     StartCoroutine(GetTime());
                 }                
-                checktime1 = 0;
+                networkchecktime = 0;
             }
         }
-        // checktime2 only counts up to 30 here and is never reset in this method.
-        if (checktime2<30)
+        // tradeswitchtime only counts up to 30 here and is never reset in this method.
+        if (tradeswitchtime<30)
         {
-            checktime2 += Time.deltaTime;
+            tradeswitchtime += Time.deltaTime;
         }
         if (PanelChat.activeInHierarchy)
         {
@@ -503,7 +502,7 @@ public partial class GameManager : MonoBehaviour {
                 if (cardresult == 6)
                 {                    
                     int n = 0;
-                    bool havasureprice = false;
+                    bool havegoods = false;
                     int[] tmp = new int[0]{};
                     switch (cardaward)
                     {
@@ -528,7 +527,7 @@ public partial class GameManager : MonoBehaviour {
                             tmp = new int[10] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
                             if (UnityEngine.Random.Range(0f, 1f) < 0.05f)
                             {
-                                havasureprice = true;
+                                havegoods = true;
                             }                            
                             else if (UnityEngine.Random.Range(0f, 1f) < saveData.Character.Du / 500f)
                             {                                
@@ -543,7 +542,7 @@ public partial class GameManager : MonoBehaviour {
                             tmp = new int[10] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
                             if (UnityEngine.Random.Range(0f, 1f) < 0.1f)
                             {
-                                havasureprice = true;
+                                havegoods = true;
                             }
                             else if (UnityEngine.Random.Range(0f, 1f) < saveData.Character.Du / 500f)
                             {                                
@@ -557,7 +556,7 @@ public partial class GameManager : MonoBehaviour {
                             }
                             break;
                     }
-                    if (havasureprice)
+                    if (havegoods)
                     {
                         InfoShow("采药成功！获得" + ciname("货物"));
                         AddItem("货物",1);

@@ -19,14 +19,13 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     private void UnUseItem()
     {
-        string path = string.Format("{0}", "E:/Resources");
+        string path = "E:/Resources";
         if (Directory.Exists(path))
         {
             DirectoryInfo di = new DirectoryInfo(path);
             FileInfo[] fi = di.GetFiles();
 
-            List<string> zz = new List<string>();
-            zz.Clear();
+            List<string> haveItem = new List<string>();
 
             for (int a = 0; a < fi.Length; a++)
             {
@@ -40,7 +39,7 @@ public partial class GameManager : MonoBehaviour
                             // extensions. Example: ItemSword.png.meta becomes Sword.
                             if (gameData.Item[b].Name == fi[a].Name.Replace("Item", string.Empty).Replace(".png", string.Empty).Replace(".meta", string.Empty))
                             {
-                                zz.Add(gameData.Item[b].Name);
+                                haveItem.Add(gameData.Item[b].Name);
                             }
                         }
                     }
@@ -51,33 +50,33 @@ public partial class GameManager : MonoBehaviour
                         {
                             if (gameData.Item[b].Name == fi[a].Name.Replace("Item", string.Empty).Replace(".jpg", string.Empty).Replace(".meta", string.Empty))
                             {
-                                zz.Add(gameData.Item[b].Name);
+                                haveItem.Add(gameData.Item[b].Name);
                             }
                         }
                     }
                 }
             }
 
-            List<string> cx = new List<string>();
+            List<string> isItem = new List<string>();
             for (int a = 0; a < gameData.Item.Count; a++)
             {
-                cx.Add(gameData.Item[a].Name);
+                isItem.Add(gameData.Item[a].Name);
             }
 
-            for (int a = 0; a < zz.Count; a++)
+            for (int a = 0; a < haveItem.Count; a++)
             {
-                for (int b = 0; b < cx.Count; b++)
+                for (int b = 0; b < isItem.Count; b++)
                 {
-                    if (cx[b] == zz[a])
+                    if (isItem[b] == haveItem[a])
                     {
-                        cx.RemoveAt(b);
+                        isItem.RemoveAt(b);
                     }
                 }
             }
 
-            for (int a = 0; a < cx.Count; a++)
+            for (int a = 0; a < isItem.Count; a++)
             {
-                print(cx[a]);
+                print(isItem[a]);
             }
         }
     }
@@ -127,7 +126,7 @@ public partial class GameManager : MonoBehaviour
         }
         // GameData1.json holds the Base64 ciphertext that HaHa produces, so it is decrypted before
         // LitJson parses it. InitializeTest reads the plain GameData.json instead.
-        string s = ConductDecrypt(www.text, damn);
+        string s = ConductDecrypt(www.text, savekey);
         gameData = JsonMapper.ToObject<GameData>(s);
 
         PanelLoad.SetActive(false);
@@ -170,11 +169,11 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     void SaveGame(string a)
     {
-        bool tmp = false;
-        List<string> func = GetFileName(Application.persistentDataPath, ".json");
-        for (int i = 0; i < func.Count; i++)
+        bool overwritten = false;
+        List<string> saves = GetFileName(Application.persistentDataPath, ".json");
+        for (int i = 0; i < saves.Count; i++)
         {
-            if (func[i] == "MySave" + a + ".json")
+            if (saves[i] == "MySave" + a + ".json")
             {
                 // The autosave overwrites silently. Every other slot reports that it was
                 // overwritten.
@@ -184,21 +183,21 @@ public partial class GameManager : MonoBehaviour
                 }
 
                 File.Delete(Application.persistentDataPath + "/MySave" + a + ".json");
-                tmp = true;
+                overwritten = true;
             }
         }
 
-        if (!tmp)
+        if (!overwritten)
         {
             InfoShow("已存档！");
         }
 
-        FileInfo t = new FileInfo(Application.persistentDataPath + "/MySave" + a + ".json");
-        StreamWriter sw = t.CreateText();
+        FileInfo file = new FileInfo(Application.persistentDataPath + "/MySave" + a + ".json");
+        StreamWriter sw = file.CreateText();
         // The current scene name is stored before serialising, so LoadGame can return to the same
         // map.
         saveData.Mapname = SceneName;
-        string s = ConductEncryption(JsonMapper.ToJson(saveData), damn);
+        string s = ConductEncryption(JsonMapper.ToJson(saveData), savekey);
         sw.WriteLine(s);
         sw.Close();
 
@@ -215,7 +214,7 @@ public partial class GameManager : MonoBehaviour
     void HaHa()
     {
         StreamReader sr = new StreamReader(Application.streamingAssetsPath + "/GameData.json");
-        string s = ConductEncryption(sr.ReadToEnd(), damn);
+        string s = ConductEncryption(sr.ReadToEnd(), savekey);
         sr.Close();
 
         FileInfo t = new FileInfo(Application.dataPath + "/GameData1.json");
@@ -231,15 +230,15 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     string ConductEncryption(string _input, string _keyValue)
     {
-        byte[] keyArry = Encoding.UTF8.GetBytes(_keyValue);
-        RijndaelManaged Rihndael = new RijndaelManaged();                        //建立一個Rij的物件
-        Rihndael.Key = keyArry;                                        //設定Rij的key
-        Rihndael.Mode = CipherMode.ECB;
-        Rihndael.Padding = PaddingMode.PKCS7;
-        ICryptoTransform cTransform = Rihndael.CreateEncryptor();
+        byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
+        RijndaelManaged rijndael = new RijndaelManaged();                        //建立一個Rij的物件
+        rijndael.Key = keyArray;                                        //設定Rij的key
+        rijndael.Mode = CipherMode.ECB;
+        rijndael.Padding = PaddingMode.PKCS7;
+        ICryptoTransform cTransform = rijndael.CreateEncryptor();
         byte[] toEncryptArray = Encoding.UTF8.GetBytes(_input);
-        byte[] resultArry = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);  //開始加密
-        return Convert.ToBase64String(resultArry, 0, resultArry.Length);
+        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);  //開始加密
+        return Convert.ToBase64String(resultArray, 0, resultArray.Length);
     }
 
     /// <summary>
@@ -248,15 +247,15 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     string ConductDecrypt(string _valueDense, string _keyValue)
     {
-        byte[] keyArry = Encoding.UTF8.GetBytes(_keyValue);
-        RijndaelManaged Rihndael = new RijndaelManaged();                        //建立一個Rij的物件
-        Rihndael.Key = keyArry;                                        //設定Rij的key
-        Rihndael.Mode = CipherMode.ECB;
-        Rihndael.Padding = PaddingMode.PKCS7;
-        ICryptoTransform cTransform = Rihndael.CreateDecryptor();                  //建立 Dencrypt物件
-        byte[] toEncryptArray = Convert.FromBase64String(_valueDense);
-        byte[] resultArry = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
-        return Encoding.UTF8.GetString(resultArry);
+        byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
+        RijndaelManaged rijndael = new RijndaelManaged();                        //建立一個Rij的物件
+        rijndael.Key = keyArray;                                        //設定Rij的key
+        rijndael.Mode = CipherMode.ECB;
+        rijndael.Padding = PaddingMode.PKCS7;
+        ICryptoTransform cTransform = rijndael.CreateDecryptor();                  //建立 Dencrypt物件
+        byte[] toDecryptArray = Convert.FromBase64String(_valueDense);
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
+        return Encoding.UTF8.GetString(resultArray);
     }
 
     List<string> GetFileName(string dir, string ext)
@@ -288,15 +287,15 @@ public partial class GameManager : MonoBehaviour
             Destroy(PanelSave.transform.GetChild(1).GetChild(0).GetChild(j).gameObject);
         }
 
-        List<string> func = GetFileName(Application.persistentDataPath, ".json");
-        for (int i = 0; i < func.Count; i++)
+        List<string> saves = GetFileName(Application.persistentDataPath, ".json");
+        for (int i = 0; i < saves.Count; i++)
         {
-            GameObject t = (GameObject)Resources.Load("GuajiCard", typeof(GameObject));
-            GameObject tmp = Instantiate(t, PanelSave.transform.GetChild(1).GetChild(0));
+            GameObject prefab = (GameObject)Resources.Load("GuajiCard", typeof(GameObject));
+            GameObject tmp = Instantiate(prefab, PanelSave.transform.GetChild(1).GetChild(0));
             // The card's GameObject name is the bare slot name. LoadShow copies it into loadname,
             // which LoadConfim and LoadDelete turn back into a file path.
-            tmp.name = func[i].Replace("MySave", string.Empty).Replace(".json", string.Empty);
-            tmp.transform.GetChild(0).GetComponent<Text>().text = "存档：" + func[i].Replace("MySave", string.Empty).Replace(".json", string.Empty);
+            tmp.name = saves[i].Replace("MySave", string.Empty).Replace(".json", string.Empty);
+            tmp.transform.GetChild(0).GetComponent<Text>().text = "存档：" + saves[i].Replace("MySave", string.Empty).Replace(".json", string.Empty);
             //读取
             tmp.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(delegate () { LoadShow(tmp); });
         }
@@ -314,7 +313,7 @@ public partial class GameManager : MonoBehaviour
         // Closed before decrypting, so a save that fails to decrypt or parse leaves no open file.
         string s = sr.ReadToEnd();
         sr.Close();
-        s = ConductDecrypt(s, damn);
+        s = ConductDecrypt(s, savekey);
         saveData = JsonMapper.ToObject<SaveData>(s);
 
         //NPC更新
@@ -666,23 +665,23 @@ public partial class GameManager : MonoBehaviour
     {
         if (Libaoinput.text != string.Empty)
         {
-            bool tmp1 = false;
+            bool used = false;
             // Used codes are stored in the save, so each code can be redeemed once per save slot,
             // not once per device.
             for (int i = 0; i < saveData.Libaos.Count; i++)
             {
                 if (saveData.Libaos[i] == Libaoinput.text)
                 {
-                    tmp1 = true;
+                    used = true;
                 }
             }
-            if (tmp1)
+            if (used)
             {
                 InfoShow("礼包码已使用！");
             }
             else
             {
-                bool tmp2 = false;
+                bool granted = false;
                 switch (Libaoinput.text)
                 {
                     case "ouhuangjiushiwo":
@@ -691,7 +690,7 @@ public partial class GameManager : MonoBehaviour
                         AddItem("鼓鼓的包裹", 3);
                         AddItem("刮刮乐", 5);
                         AddItem("彩票", 10);
-                        tmp2 = true;
+                        granted = true;
                         break;
 
                     case "xinshou4096":
@@ -709,22 +708,22 @@ public partial class GameManager : MonoBehaviour
                         CreateReward("装备", "麻布手套", "red", 0);
                         CreateReward("装备", "麻布裤子", "red", 0);
                         CreateReward("装备", "麻布鞋", "red", 0);
-                        tmp2 = true;
+                        granted = true;
                         break;
 
                     case "fadacai998":
                         AddMoney(3000);
-                        tmp2 = true;
+                        granted = true;
                         break;
 
                     case "buchang256":
                         AddItem("寻宝券", 3);
                         AddItem("挂机完成卡", 1);
                         AddItem("挂机加速卡", 4);
-                        tmp2 = true;
+                        granted = true;
                         break;
 
-                    // This case only opens the test panel. It leaves tmp2 false, so the code is
+                    // This case only opens the test panel. It leaves granted false, so the code is
                     // not recorded and the invalid-code message still shows.
                     case "hellocheater752":
                         PanelTest.SetActive(true);
@@ -735,7 +734,7 @@ public partial class GameManager : MonoBehaviour
                 }
                 // A code is recorded only when it granted something, so unknown text never fills
                 // Libaos.
-                if (tmp2)
+                if (granted)
                 {
                     saveData.Libaos.Add(Libaoinput.text);
                 }
@@ -884,45 +883,45 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     public void SwitchMap(GameObject a)
     {
-        bool b = true;
+        bool allowed = true;
 
         if (a.name == "少林外门" || a.name == "少林内门")
         {
             if (saveData.Character.School != "少林")
             {
-                b = false;
+                allowed = false;
             }
         }
         else if (a.name == "武当内门")
         {
             if (saveData.Character.School != "武当")
             {
-                b = false;
+                allowed = false;
             }
         }
         else if (a.name == "华山内门")
         {
             if (saveData.Character.School != "华山")
             {
-                b = false;
+                allowed = false;
             }
         }
         else if (a.name == "魔教内堂")
         {
             if (saveData.Character.School != "魔教")
             {
-                b = false;
+                allowed = false;
             }
         }
         else if (a.name == "丐帮内门")
         {
             if (saveData.Character.School != "丐帮")
             {
-                b = false;
+                allowed = false;
             }
         }
 
-        if (!b)
+        if (!allowed)
         {
             InfoShow("你还未加入此门派，不可进入！");
         }
