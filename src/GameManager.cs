@@ -120,7 +120,7 @@ public partial class GameManager : MonoBehaviour
     private ObscuredInt[] startstats = new ObscuredInt[13];
     #endregion
 
-    private static Dictionary<string, int> aqx;
+    private static Dictionary<string, int> battleitemcases;
     private static Dictionary<string, int> aqo;
 
     #region 字库

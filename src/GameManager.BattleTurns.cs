@@ -29,76 +29,76 @@ public partial class GameManager : MonoBehaviour
                 if (isArena == false)
             {
                 //根据战斗获得奖励
-                List<string> n3 = BattleReward();
+                List<string> drops = BattleReward();
                 int exp = 0;//给队伍获得的经验
                 int money = 0;
-                float n5 = 0;//随机获得的金钱范围上限
-                int n1 = 0;//下限
+                float exphigh = 0;//随机获得的经验范围上限
+                int explow = 0;//下限
                 string drop = string.Empty;//战斗额外掉落物
                 for (int i = 1; i < m_units.Count; i++)
                 {
                     switch (m_units[i].m_rarity)
                     {
                         case "white":
-                            n1 = 0;
-                            n5 = (float)1.6;
+                            explow = 0;
+                            exphigh = 1.6f;
                             break;
                         case "lime":
-                            n1 = 0;
-                            n5 = (float)2.8;
+                            explow = 0;
+                            exphigh = 2.8f;
                             break;
                         case "cyan":
-                            n1 = 1;
-                            n5 = (float)5.5;
+                            explow = 1;
+                            exphigh = 5.5f;
                             break;
                         case "purple":
-                            n1 = 2;
-                            n5 = (float)7.5;
+                            explow = 2;
+                            exphigh = 7.5f;
                             break;
                         case "red":
-                            n1 = 4;
-                            n5 = 10;
+                            explow = 4;
+                            exphigh = 10;
                             break;
                         case "orange":
-                            n1 = 7;
-                            n5 = 15;
+                            explow = 7;
+                            exphigh = 15;
                             break;
 
                         default:
                             break;
 
                     }
-                    // Dungeon fights raise both ends of every enemy's range. n1 and n5 keep their
-                    // last values for unknown rarities.
+                    // Dungeon fights raise both ends of every enemy's range. explow and exphigh keep
+                    // their last values for unknown rarities.
                     if (isfuben != -1)
                     {
-                        n1 = n1 + 2;
-                        n5 = n5 + 5;
+                        explow = explow + 2;
+                        exphigh = exphigh + 5;
                     }
                     // Money per enemy falls between level + 1 and 3 * (level + 1) - 1.
                     money = money + UnityEngine.Random.Range(m_units[i].m_level + 1, (m_units[i].m_level + 1) * 3);
                     // The enemy level scales the random bonus range. A level-3 purple enemy gives
                     // 20 + Random(2, 22) + Random(0, 5) experience, since Range's int upper bound
                     // is exclusive.
-                    exp = exp + (m_units[i].m_level + 1) * 5 + UnityEngine.Random.Range(n1, (int)(n5 * m_units[i].m_level)) + UnityEngine.Random.Range(0, 5);
+                    exp = exp + (m_units[i].m_level + 1) * 5 + UnityEngine.Random.Range(explow, (int)(exphigh * m_units[i].m_level)) + UnityEngine.Random.Range(0, 5);
                 }
-                for (int j = 0; j < n3.Count; j++)
+                for (int j = 0; j < drops.Count; j++)
                 {
-                    drop = drop + " " + ciname(n3[j]) + "*1";
-                    AddItem(n3[j], 1);
+                    drop = drop + " " + ciname(drops[j]) + "*1";
+                    AddItem(drops[j], 1);
                 }
                 if (isfuben != -1)
                 {
-                    int numb = isfuben + 1;
-                    // Dungeon index 0 gives numb 1, so each reward is drawn from 1 up to less than
-                    // 2 to 4.
-                    int num = UnityEngine.Random.Range(numb, numb * numb + UnityEngine.Random.Range(1, 4));
-                    int num1 = UnityEngine.Random.Range(numb, numb * numb + UnityEngine.Random.Range(1, 4));
+                    int fubenlevel = isfuben + 1;
+                    // Dungeon index 0 gives fubenlevel 1, so each reward is drawn from 1 up to less
+                    // than 2 to 4.
+                    int point = UnityEngine.Random.Range(fubenlevel, fubenlevel * fubenlevel + UnityEngine.Random.Range(1, 4));
+                    int wulin = UnityEngine.Random.Range(fubenlevel, fubenlevel * fubenlevel + UnityEngine.Random.Range(1, 4));
 
-                    drop = drop + " " + num + "装备点数 " + num1 + "武林币";
+                    drop = drop + " " + point + "装备点数 " + wulin + "武林币";
                     // point and wulin are stored as numeric strings and must parse as ints.
-                    userother.point = string.Empty + (int.Parse(userother.point) + num);
-                    userother.wulin = string.Empty + (int.Parse(userother.wulin) + num1);
+                    userother.point = string.Empty + (int.Parse(userother.point) + point);
+                    userother.wulin = string.Empty + (int.Parse(userother.wulin) + wulin);
                     UpdateUserOther();
                     FubenReward();
                     PanelFuben.transform.GetChild(3).GetComponent<Text>().text = "当前精力：" + saveData.SaveNum[3] + "/200";
@@ -572,7 +572,7 @@ public partial class GameManager : MonoBehaviour
         }
         else
         {
-            List<int> num1 = new List<int>();
+            List<int> usable = new List<int>();
             int kind = 0;
             for (int i = 0; i < m_units[a].m_skill.Count; i++)
             {
@@ -587,10 +587,10 @@ public partial class GameManager : MonoBehaviour
                 }
                 if (BattleSkillMp(m_units[a].m_skill[i].Name, m_units[a].m_skill[i].Level, kind) == true)
                 {
-                    num1.Add(i);
+                    usable.Add(i);
                 }
             }
-            if (num1.Count != 0)
+            if (usable.Count != 0)
             {
                 if (UnityEngine.Random.Range(0, 1f) < 0.1f) //10%概率打普攻
                 {
@@ -600,19 +600,19 @@ public partial class GameManager : MonoBehaviour
                 else
                 {
                     target = new int[1];
-                    int num2 = num1[UnityEngine.Random.Range(0, num1.Count)];
+                    int chosen = usable[UnityEngine.Random.Range(0, usable.Count)];
                     // The chosen skill's own 嗜血 decides whether Mp or Hp pays.
-                    if (Array.IndexOf(gameData.Skill[WhatSkill(m_units[a].m_skill[num2].Name)].Special, "嗜血") < 0)
+                    if (Array.IndexOf(gameData.Skill[WhatSkill(m_units[a].m_skill[chosen].Name)].Special, "嗜血") < 0)
                     {
                         // The cost is read again from the table, so the equipment discount
                         // computed into skillmp does not apply to enemies.
-                        m_units[unitnow].Mp -= gameData.Skill[WhatSkill(m_units[a].m_skill[num2].Name)].Mp[m_units[a].m_skill[num2].Level];
+                        m_units[unitnow].Mp -= gameData.Skill[WhatSkill(m_units[a].m_skill[chosen].Name)].Mp[m_units[a].m_skill[chosen].Level];
                     }
                     else
                     {
-                        m_units[unitnow].Hp -= gameData.Skill[WhatSkill(m_units[a].m_skill[num2].Name)].Mp[m_units[a].m_skill[num2].Level];
+                        m_units[unitnow].Hp -= gameData.Skill[WhatSkill(m_units[a].m_skill[chosen].Name)].Mp[m_units[a].m_skill[chosen].Level];
                     }
-                    BattleSkillConfim(a, m_units[a].m_skill[num2].Name);
+                    BattleSkillConfim(a, m_units[a].m_skill[chosen].Name);
                 }
             }
             else if (spmed[a - 1].Num > 0 && m_units[a].m_buff[8].Layer >= 15) //如果能用体力药，就使用体力药
@@ -826,8 +826,8 @@ public partial class GameManager : MonoBehaviour
                                 InfoShow("武功等级提升！");
                                 for (int k = 0; k < saveData.Skill[i].Special.Length; k++)
                                 {
-                                    string ss = saveData.Skill[i].Special[k];
-                                    switch (ss)
+                                    string special = saveData.Skill[i].Special[k];
+                                    switch (special)
                                     {
                                         case "蛛毒噬心":
                                             // Every level gained on a skill carrying this special

@@ -18,7 +18,7 @@ public partial class GameManager : MonoBehaviour
             // The name-to-case table is built once on first use and cached in the static field.
             // The case numbers below must match these values; adding an item needs both an entry
             // here and a case.
-            if (GameManager.aqx == null)
+            if (GameManager.battleitemcases == null)
             {
                 Dictionary<string, int> dictionary = new Dictionary<string, int>(21);
                 dictionary.Add("小还丹", 0);
@@ -42,9 +42,9 @@ public partial class GameManager : MonoBehaviour
                 dictionary.Add("冰心玉魄散", 18);
                 dictionary.Add("生生造化丹", 19);
                 dictionary.Add("天王保命丹", 20);
-                GameManager.aqx = dictionary;
+                GameManager.battleitemcases = dictionary;
             }
-            if (GameManager.aqx.TryGetValue(a, out index))
+            if (GameManager.battleitemcases.TryGetValue(a, out index))
             {
                 switch (index)
                 {
@@ -127,8 +127,8 @@ public partial class GameManager : MonoBehaviour
                     case 19:
                         // This factor is 0.8 stored as a float and widened to double, hence the
                         // long literal.
-                        this.m_units[who].Hp += 0.800000011920929 * this.m_units[who].m_hp;
-                        this.m_units[who].Mp += 0.800000011920929 * this.m_units[who].m_mp;
+                        this.m_units[who].Hp += 0.8f * this.m_units[who].m_hp;
+                        this.m_units[who].Mp += 0.8f * this.m_units[who].m_mp;
                         for (int index2 = 0; index2 < this.m_units[who].m_buff.Count; ++index2)
                         {
                             for (int index3 = 0; index3 < this.badbuff.Length; ++index3)
@@ -210,18 +210,18 @@ public partial class GameManager : MonoBehaviour
                         }
                         // Sums every non-player unit's level. The division below uses integer
                         // arithmetic, so the average is truncated before the float math.
-                        int num = 0;
+                        int enemylevels = 0;
                         for (int index = 0; index < this.m_units.Count; ++index)
                         {
                             if (this.m_units[index].m_kind != "player")
-                                num += this.m_units[index].m_level;
+                                enemylevels += this.m_units[index].m_level;
                         }
                         // Flee chance is 0.225 plus (player level + 5 - average non-player level)
                         // / 25, clamped to 0..0.775, so it stays between 22.5% and 100%. Example:
                         // player level 10, two enemies summing 20 (average 10) gives 0.225 + 5/25
                         // = 0.425. The average divides by Count - 1, which assumes exactly one
                         // player unit; with only one unit in the list it divides by zero.
-                        if (UnityEngine.Random.Range(0f, 1f) < 0.225f + Mathf.Clamp((this.m_units[0].m_level + 5f - num / (this.m_units.Count - 1)) / 25f, 0f, 0.775f))
+                        if (UnityEngine.Random.Range(0f, 1f) < 0.225f + Mathf.Clamp((this.m_units[0].m_level + 5f - enemylevels / (this.m_units.Count - 1)) / 25f, 0f, 0.775f))
                         {
                             this.UpdateMessage("逃跑成功！");
                             this.battlestate = GameManager.BattleState.ESCAPE;
@@ -241,8 +241,8 @@ public partial class GameManager : MonoBehaviour
     private void ShowDemage(int who, float demage)
     {
         GameObject original = (GameObject)Resources.Load("Demage", typeof(GameObject));
-        GameObject gameObject = Object.Instantiate<GameObject>(original, this.whatunit[who].transform.GetChild(6));
-        gameObject.GetComponent<Text>().text = "<color=red>-" + string.Format("{0:f2}", demage) + "</color>";
+        GameObject damage = Object.Instantiate<GameObject>(original, this.whatunit[who].transform.GetChild(6));
+        damage.GetComponent<Text>().text = "<color=red>-" + string.Format("{0:f2}", demage) + "</color>";
     }
 
     private float BNAttack(int who)
@@ -257,26 +257,26 @@ public partial class GameManager : MonoBehaviour
     /// </summary>
     private void CalculateDemage(int who, float total, int times)
     {
-        float num1 = 1f;
-        float num2 = 0f;
+        float attackrate = 1f;
+        float critbonus = 0f;
         for (int index1 = 0; index1 < this.m_units[who].m_buff.Count; ++index1)
         {
             if (this.m_units[who].m_buff[index1].Layer > 0)
             {
                 if (this.m_units[who].m_buff[index1].Name == "weak")
-                    num1 -= 0.01f * this.m_units[who].m_buff[index1].Layer;
+                    attackrate -= 0.01f * this.m_units[who].m_buff[index1].Layer;
                 if (this.m_units[who].m_buff[index1].Name == "store")
-                    num1 += 0.01f * this.m_units[who].m_buff[index1].Layer;
+                    attackrate += 0.01f * this.m_units[who].m_buff[index1].Layer;
                 if (this.m_units[who].m_buff[index1].Name == "accurate")
-                    num2 += 0.005f * this.m_units[who].m_buff[index1].Layer;
+                    critbonus += 0.005f * this.m_units[who].m_buff[index1].Layer;
             }
         }
         for (int index1 = 0; index1 < times; ++index1)
         {
             for (int index2 = 0; index2 < this.target.Length; ++index2)
             {
-                float num3 = 1f;
-                float num4 = 0f;
+                float defenserate = 1f;
+                float dodgebonus = 0f;
                 for (int index3 = 0; index3 < this.m_units[this.target[index2]].m_buff.Count; ++index3)
                 {
                     if (this.m_units[this.target[index2]].m_buff[index3].Layer > 0)
@@ -287,41 +287,40 @@ public partial class GameManager : MonoBehaviour
                             switch (name)
                             {
                                 case "fragile":
-                                    num3 -= 0.01f * this.m_units[this.target[index2]].m_buff[index3].Layer;
+                                    defenserate -= 0.01f * this.m_units[this.target[index2]].m_buff[index3].Layer;
                                     break;
                                 case "hard":
-                                    num3 += 0.01f * this.m_units[this.target[index2]].m_buff[index3].Layer;
+                                    defenserate += 0.01f * this.m_units[this.target[index2]].m_buff[index3].Layer;
                                     break;
                                 case "invisible":
-                                    num4 += 0.005f * this.m_units[this.target[index2]].m_buff[index3].Layer;
+                                    dodgebonus += 0.005f * this.m_units[this.target[index2]].m_buff[index3].Layer;
                                     break;
                             }
                         }
                     }
                 }
                 // Raw damage varies by ±10%, and the defence roll by -15% to +5%.
-                float num6 = total * num1 * UnityEngine.Random.Range(0.9f, 1.1f);
-                float num7 = (float)this.m_units[this.target[index2]].defense * num3 * UnityEngine.Random.Range(0.85f, 1.05f);
-                if (UnityEngine.Random.Range(0f, 1f) < this.m_units[who].crit + num2)
+                float attack = total * attackrate * UnityEngine.Random.Range(0.9f, 1.1f);
+                float defense = (float)this.m_units[this.target[index2]].defense * defenserate * UnityEngine.Random.Range(0.85f, 1.05f);
+                if (UnityEngine.Random.Range(0f, 1f) < this.m_units[who].crit + critbonus)
                 {
-                    num6 *= (float)this.m_units[who].critdemage;
+                    attack *= (float)this.m_units[who].critdemage;
                     this.whatunit[who].transform.GetChild(9).GetComponent<Text>().text = "<color=red>暴击</color>";
                     this.whatunit[who].transform.GetChild(9).gameObject.SetActive(true);
                 }
                 // Only 75% of the rolled defence is subtracted. Example: raw 1000 against defence
                 // 400 gives 1000 - 300 = 700. The floor of 1 keeps every landed hit doing at least
                 // 1 damage.
-                float num8 = num6 - num7 * 0.75f;
-                if (num8 < 1f)
-                    num8 = 1f;
+                float damage = attack - defense * 0.75f;
+                if (damage < 1f)
+                    damage = 1f;
                 // Against this training target, the skill side effects below are skipped,
                 // including the instant kill.
                 if (this.m_units[this.target[index2]].m_name != "真木头人")
                 {
-                    string actionnow = this.actionnow;
-                    if (actionnow != null)
+                    if (this.actionnow != null)
                     {
-                        switch (actionnow)
+                        switch (this.actionnow)
                         {
                             case "龟派气功":
                                 // Roughly a 0.1% chance to set the target's Hp straight to zero,
@@ -339,24 +338,24 @@ public partial class GameManager : MonoBehaviour
                                 // level 3 and speed 100 gives 0.15 + 0.2 = 0.35.
                                 if (this.unitnow == 0)
                                 {
-                                    float num9 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.002f, 0f, 0.4f);
-                                    if (UnityEngine.Random.Range(0f, 1f) <= this.skilllevel * 0.05f + num9)
+                                    float stealrate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.002f, 0f, 0.4f);
+                                    if (UnityEngine.Random.Range(0f, 1f) <= this.skilllevel * 0.05f + stealrate)
                                     {
                                         // The int overload of Random.Range excludes its maximum,
                                         // so this pays 1 to 2×level - 1. At level 0 the range is
                                         // empty and the call returns its minimum.
-                                        int num10 = UnityEngine.Random.Range(1, this.m_units[this.target[index2]].m_level * 2);
-                                        this.AddMoney(num10);
-                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=lime>妙手神偷</color>，金钱+" + num10);
+                                        int stolen = UnityEngine.Random.Range(1, this.m_units[this.target[index2]].m_level * 2);
+                                        this.AddMoney(stolen);
+                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=lime>妙手神偷</color>，金钱+" + stolen);
                                     }
                                     break;
                                 }
-                                float num11 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.002f, 0f, 0.4f);
-                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + num11)
+                                float miaoshourate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.002f, 0f, 0.4f);
+                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + miaoshourate)
                                 {
-                                    int num10 = UnityEngine.Random.Range(1, this.m_units[this.target[index2]].m_level * 2);
-                                    this.AddMoney(-num10);
-                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=lime>妙手神偷</color>，金钱-" + num10);
+                                    int stolen = UnityEngine.Random.Range(1, this.m_units[this.target[index2]].m_level * 2);
+                                    this.AddMoney(-stolen);
+                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=lime>妙手神偷</color>，金钱-" + stolen);
                                 }
                                 break;
                             case "飞龙卷云手":
@@ -365,21 +364,21 @@ public partial class GameManager : MonoBehaviour
                                 // 3×level.
                                 if (this.unitnow == 0)
                                 {
-                                    float num9 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.0025f, 0f, 0.5f);
-                                    if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + num9)
+                                    float stealrate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.0025f, 0f, 0.5f);
+                                    if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + stealrate)
                                     {
-                                        int num10 = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level / 2, this.m_units[this.target[index2]].m_level * 3);
-                                        this.AddMoney(num10);
-                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=purple>飞龙卷云</color>，金钱+" + num10);
+                                        int stolen = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level / 2, this.m_units[this.target[index2]].m_level * 3);
+                                        this.AddMoney(stolen);
+                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=purple>飞龙卷云</color>，金钱+" + stolen);
                                     }
                                     break;
                                 }
-                                float num12 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.0025f, 0f, 0.5f);
-                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + num12)
+                                float feilongrate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.0025f, 0f, 0.5f);
+                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + feilongrate)
                                 {
-                                    int num10 = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level / 2, this.m_units[this.target[index2]].m_level * 3);
-                                    this.AddMoney(-num10);
-                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=purple>飞龙卷云</color>，金钱-" + num10);
+                                    int stolen = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level / 2, this.m_units[this.target[index2]].m_level * 3);
+                                    this.AddMoney(-stolen);
+                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=purple>飞龙卷云</color>，金钱-" + stolen);
                                 }
                                 break;
                             case "徒手摘星":
@@ -387,21 +386,21 @@ public partial class GameManager : MonoBehaviour
                                 // amount ranges from 1 + level up to, but not including, 4×level.
                                 if (this.unitnow == 0)
                                 {
-                                    float num9 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.003f, 0f, 0.6f);
-                                    if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + num9)
+                                    float stealrate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.003f, 0f, 0.6f);
+                                    if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + stealrate)
                                     {
-                                        int num10 = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level, this.m_units[this.target[index2]].m_level * 4);
-                                        this.AddMoney(num10);
-                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=red>揽月摘星</color>，金钱+" + num10);
+                                        int stolen = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level, this.m_units[this.target[index2]].m_level * 4);
+                                        this.AddMoney(stolen);
+                                        this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=red>揽月摘星</color>，金钱+" + stolen);
                                     }
                                     break;
                                 }
-                                float num13 = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.003f, 0f, 0.6f);
-                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + num13)
+                                float zhaixingrate = Mathf.Clamp((float)this.m_units[this.unitnow].speed * 0.003f, 0f, 0.6f);
+                                if (UnityEngine.Random.Range(0f, 1f) < this.skilllevel * 0.05f + zhaixingrate)
                                 {
-                                    int num10 = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level, this.m_units[this.target[index2]].m_level * 4);
-                                    this.AddMoney(-num10);
-                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=red>揽月摘星</color>，金钱-" + num10);
+                                    int stolen = UnityEngine.Random.Range(1 + this.m_units[this.target[index2]].m_level, this.m_units[this.target[index2]].m_level * 4);
+                                    this.AddMoney(-stolen);
+                                    this.UpdateMessage(this.cuname(this.unitnow) + "触发了<color=red>揽月摘星</color>，金钱-" + stolen);
                                 }
                                 break;
                             case "黯然销魂掌":
@@ -409,7 +408,7 @@ public partial class GameManager : MonoBehaviour
                                 {
                                     // Zeroing damage here still goes through the dodge roll and
                                     // the damage popup below.
-                                    num8 = 0f;
+                                    damage = 0f;
                                 }
                                 break;
                         }
@@ -417,14 +416,14 @@ public partial class GameManager : MonoBehaviour
                 }
                 // A dodge overrides everything above, including a crit or a skill result. The
                 // target's invisible stacks add 0.5% dodge chance each.
-                if (UnityEngine.Random.Range(0f, 1f) < this.m_units[this.target[index2]].dodge + num4)
+                if (UnityEngine.Random.Range(0f, 1f) < this.m_units[this.target[index2]].dodge + dodgebonus)
                 {
-                    num8 = 0f;
+                    damage = 0f;
                     this.whatunit[this.target[index2]].transform.GetChild(9).GetComponent<Text>().text = "<color=blue>闪避</color>";
                     this.whatunit[this.target[index2]].transform.GetChild(9).gameObject.SetActive(true);
                 }
-                this.ShowDemage(this.target[index2], num8);
-                this.m_units[this.target[index2]].Hp -= num8;
+                this.ShowDemage(this.target[index2], damage);
+                this.m_units[this.target[index2]].Hp -= damage;
             }
             // The counter check runs after all targets in this pass have been hit. It aims
             // this.target at the attacker for the recursive counter, then puts the targets back,
@@ -504,15 +503,15 @@ public partial class GameManager : MonoBehaviour
             for (int index = 0; index < intList.Count; ++index)
             {
                 GameObject original = (GameObject)Resources.Load("Turn", typeof(GameObject));
-                GameObject gameObject = Object.Instantiate<GameObject>(original, this.BattleTarget.transform.GetChild(2));
-                gameObject.name = string.Empty + intList[index];
+                GameObject icon = Object.Instantiate<GameObject>(original, this.BattleTarget.transform.GetChild(2));
+                icon.name = string.Empty + intList[index];
                 if (this.m_units[intList[index]].m_kind == "player")
-                    gameObject.GetComponent<Image>().sprite = (Sprite)Resources.Load(this.saveData.Character.Profile, typeof(Sprite));
+                    icon.GetComponent<Image>().sprite = (Sprite)Resources.Load(this.saveData.Character.Profile, typeof(Sprite));
                 else
-                    gameObject.GetComponent<Image>().sprite = (Sprite)Resources.Load(this.NpcIcon(this.m_units[intList[index]].m_name), typeof(Sprite));
-                // The lambda captures the gameObject created in this iteration, so each button
+                    icon.GetComponent<Image>().sprite = (Sprite)Resources.Load(this.NpcIcon(this.m_units[intList[index]].m_name), typeof(Sprite));
+                // The lambda captures the icon created in this iteration, so each button
                 // reports its own unit.
-                gameObject.GetComponent<Button>().onClick.AddListener(new UnityAction(() => this.Targets(gameObject.gameObject)));
+                icon.GetComponent<Button>().onClick.AddListener(new UnityAction(() => this.Targets(icon.gameObject)));
             }
         }
         else

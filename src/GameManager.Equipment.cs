@@ -19,13 +19,13 @@ public partial class GameManager : MonoBehaviour
         _addlength = 0;
         _score = 0;
         List<int> equiplist = new List<int>();
-        string[] exceptionstring = { "龙啸枪" };
+        string[] excluded = { "龙啸枪" };
         for (int i = 0; i < gameData.Equip.Count; i++)
         {
             fit = true;
-            for (int j = 0; j < exceptionstring.Length; j++)
+            for (int j = 0; j < excluded.Length; j++)
             {
-                if (gameData.Equip[i].Name == exceptionstring[j])
+                if (gameData.Equip[i].Name == excluded[j])
                 {
                     fit = false;
                 }
@@ -69,7 +69,7 @@ public partial class GameManager : MonoBehaviour
                     }
                     // Weapons keep this single inherent stat, 2, because the kind switch below has
                     // no weapon case. Every other kind overwrites both arrays there.
-                    _inherent = new int[] { 0 + 2 };
+                    _inherent = new int[] { 2 };
                     // Seed lists the stats bonus rolls may pick from; for a weapon that is all
                     // five, 0 to 4.
                     seed = new int[] { 0, 1, 2, 3, 4 };
@@ -79,9 +79,9 @@ public partial class GameManager : MonoBehaviour
         // equiplist must hold at least one index here; with none, the index into it throws. Tier
         // 0-2 draws only non-weapons and tier 3-5 draws only weapons, within ten levels of the
         // player or from one fixed level from 60 on.
-        int kind = equiplist[UnityEngine.Random.Range(0, equiplist.Count)];
+        int index = equiplist[UnityEngine.Random.Range(0, equiplist.Count)];
         string rarity = string.Empty;
-        int equiplv = gameData.Equip[kind].Level; 
+        int equiplv = gameData.Equip[index].Level; 
         float raritynum = UnityEngine.Random.Range(0f, 1f);
         // Tiers 0/3, 1/4 and 2/5 share odds and differ only in the item kind drawn above. The high
         // tiers never roll the three lowest rarities.
@@ -162,22 +162,22 @@ public partial class GameManager : MonoBehaviour
                 break;
         }
 
-        switch (gameData.Equip[kind].Kind)
+        switch (gameData.Equip[index].Kind)
         {
             case "头":
-                _inherent = new int[] { 0, 0 + 3 }; seed = new int[] { 0, 0 + 3 };
+                _inherent = new int[] { 0, 3 }; seed = new int[] { 0, 3 };
                 break;
             case "身":
-                _inherent = new int[] { 0, 1, 0 + 3 }; seed = new int[] { 0, 1, 0 + 3 };
+                _inherent = new int[] { 0, 1, 3 }; seed = new int[] { 0, 1, 3 };
                 break;
             case "手":
-                _inherent = new int[] { 0 + 2, 0 + 3 }; seed = new int[] { 0 + 2, 0 + 3 };
+                _inherent = new int[] { 2, 3 }; seed = new int[] { 2, 3 };
                 break;
             case "腿":
-                _inherent = new int[] { 1, 0 + 3 }; seed = new int[] { 1, 0 + 3 };
+                _inherent = new int[] { 1, 3 }; seed = new int[] { 1, 3 };
                 break;
             case "脚":
-                _inherent = new int[] { 0 + 3, 0 + 4 }; seed = new int[] { 0 + 3, 0 + 4 };
+                _inherent = new int[] { 3, 4 }; seed = new int[] { 3, 4 };
                 break;
         }
 
@@ -196,42 +196,42 @@ public partial class GameManager : MonoBehaviour
                 {
                     adjustment = 0;
                     minimum = 0;
-                    maximum = 0 + 2;
+                    maximum = 2;
                 }
                 break;
             case "lime":
                 {
-                    adjustment = 0 + 0.5f;
-                    minimum = 0 + 0.3f;
-                    maximum = 0 + 2.3f;
+                    adjustment = 0.5f;
+                    minimum = 0.3f;
+                    maximum = 2.3f;
                 }
                 break;
             case "cyan":
                 {
-                    adjustment = 0 + 1.1f;
-                    minimum = 0 + 0.6f;
-                    maximum = 0 + 2.7f;
+                    adjustment = 1.1f;
+                    minimum = 0.6f;
+                    maximum = 2.7f;
                 }
                 break;
             case "purple":
                 {
-                    adjustment = 0 + 1.8f;
-                    minimum = 0 + 1.1f;
-                    maximum = 0 + 3.2f;
+                    adjustment = 1.8f;
+                    minimum = 1.1f;
+                    maximum = 3.2f;
                 }
                 break;
             case "red":
                 {
-                    adjustment = 0 + 2.6f;
-                    minimum = 0 + 1.7f;
-                    maximum = 0 + 4f;
+                    adjustment = 2.6f;
+                    minimum = 1.7f;
+                    maximum = 4f;
                 }
                 break;
             case "orange":
                 {
-                    adjustment = 0 + 3.5f;
-                    minimum = 0 + 2.5f;
-                    maximum = 0 + 5f;
+                    adjustment = 3.5f;
+                    minimum = 2.5f;
+                    maximum = 5f;
                 }
                 break;
         }
@@ -249,12 +249,12 @@ public partial class GameManager : MonoBehaviour
                     // Innum is indexed by position in _inherent, so the data entry needs at least
                     // that many values. For example, purple gives a multiplier range of clamp(1.9)
                     // to clamp(2.2) = 1.9-2.2, then a further ±20%.
-                    _inherentnum[i] = gameData.Equip[kind].Innum[i] * UnityEngine.Random.Range(Mathf.Clamp(minimum + 0.8f, 0.8f, 2.5f), Mathf.Clamp(maximum - 1f, 1.2f, 5f)) * UnityEngine.Random.Range(0.8f, 1.2f);
+                    _inherentnum[i] = gameData.Equip[index].Innum[i] * UnityEngine.Random.Range(Mathf.Clamp(minimum + 0.8f, 0.8f, 2.5f), Mathf.Clamp(maximum - 1f, 1.2f, 5f)) * UnityEngine.Random.Range(0.8f, 1.2f);
                     break;
                 case 4:
                     // Speed gets an additive bonus rather than a multiplier, so it stays small
                     // next to the other stats.
-                    _inherentnum[i] = (gameData.Equip[kind].Innum[i] + UnityEngine.Random.Range(minimum + 0.8f, maximum)) * UnityEngine.Random.Range(0.8f, 1.2f);
+                    _inherentnum[i] = (gameData.Equip[index].Innum[i] + UnityEngine.Random.Range(minimum + 0.8f, maximum)) * UnityEngine.Random.Range(0.8f, 1.2f);
                     break;
             }
         }
@@ -309,23 +309,23 @@ public partial class GameManager : MonoBehaviour
             _score += AddScore(_addition[i], _addnum[i]);
         }
 
-        saveData.Equip.Add(new Equip(gameData.Equip[kind].Name, gameData.Equip[kind].Kind,
+        saveData.Equip.Add(new Equip(gameData.Equip[index].Name, gameData.Equip[index].Kind,
             rarity, s, equiplv, (int)(_score * 1.5 * (maximum - 1)), 
-            gyxzK, gyxzS, ewxzK, ewxzS, gameData.Equip[kind].Limit,_score));
+            gyxzK, gyxzS, ewxzK, ewxzS, gameData.Equip[index].Limit,_score));
         #endregion
 
         #region 装备图片与文字信息
         cardname.text =
-            "<size=65><color=" + rarity + ">" + gameData.Equip[kind].Name + "</color></size>\n\n" +
+            "<size=65><color=" + rarity + ">" + gameData.Equip[index].Name + "</color></size>\n\n" +
             "<size=60>" + ChRarity(rarity) + "</size>\n\n" +
             "等级：" + equiplv + "级\n\n" +
-            "种类：" + gameData.Equip[kind].Kind + "\n\n" +
+            "种类：" + gameData.Equip[index].Kind + "\n\n" +
             "评分：" + string.Format("{0:f2}",_score)
             ;
 
         // The resource name is "Equip" followed directly by the item name, with no separator, so
         // sprite files must be named that way.
-        cardimage.sprite = (Sprite)Resources.Load("Equip" + gameData.Equip[kind].Name, typeof(Sprite));
+        cardimage.sprite = (Sprite)Resources.Load("Equip" + gameData.Equip[index].Name, typeof(Sprite));
 
         CardColor(rarity);
         #endregion
@@ -385,7 +385,7 @@ public partial class GameManager : MonoBehaviour
                 break;
         }
         // Kinds outside 0-4 print with no stat name, only "+value".
-        return line + "+" + string.Format("{0:f2}", num) + string.Empty;
+        return line + "+" + string.Format("{0:f2}", num);
     }
     /// <summary>
     /// 获取战斗单位的名字

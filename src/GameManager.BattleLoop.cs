@@ -311,8 +311,8 @@ public partial class GameManager : MonoBehaviour
             for (int i = 0; i < m_units.Count; i++)
             {
                 GameObject turn = (GameObject)Resources.Load("Turn", typeof(GameObject));
-                GameObject TT = Instantiate(turn, BattleTurn.transform);
-                TT.name = "" + i;
+                GameObject turnicon = Instantiate(turn, BattleTurn.transform);
+                turnicon.name = "" + i;
                 // Every gauge starts at the right edge, 460. A turn is taken on passing -460, so
                 // the track is 920 units long.
                 turnx.Add(460f);
@@ -332,7 +332,7 @@ public partial class GameManager : MonoBehaviour
                     icon = NpcIcon(m_units[i].m_name);
                 }
 
-                TT.GetComponent<Image>().sprite = (Sprite)Resources.Load(icon, typeof(Sprite));
+                turnicon.GetComponent<Image>().sprite = (Sprite)Resources.Load(icon, typeof(Sprite));
 
                 var go = Instantiate(unit, BattleTmp.transform);
                 go.name = "" + i;
@@ -366,12 +366,12 @@ public partial class GameManager : MonoBehaviour
             // of max HP. Otherwise the fight is lost. With m_hp 900 a revival adds 225.
             if (m_units[0].Hp <= 0)
             {
-                bool canB = false;
+                bool hasbook = false;
                 for (int i = 0; i < m_units[0].m_book.Count; i++)
                 {
                     if (m_units[0].m_book[i].Name == "先天功")
                     {
-                        canB = true;
+                        hasbook = true;
                         if (m_units[0].m_book[i].Level >= 5)
                         {
                             if (UnityEngine.Random.Range(0f, 1f) < 0.15f)
@@ -392,7 +392,7 @@ public partial class GameManager : MonoBehaviour
                     }
                 }
                 // Without the book at all, a downed player loses at once.
-                if (!canB)
+                if (!hasbook)
                 {
                     isfail = 1;
                 }
@@ -404,12 +404,12 @@ public partial class GameManager : MonoBehaviour
             {
                 if (m_units[i].m_kind == "enemy" && m_units[i].Hp <= 0)
                 {
-                    bool canB = false;
+                    bool hasbook = false;
                     for (int j = 0; j < m_units[i].m_book.Count; j++)
                     {
                         if (m_units[i].m_book[j].Name == "先天功")
                         {
-                            canB = true;
+                            hasbook = true;
                             if (m_units[i].m_book[j].Level >= 5 && !m_units[i].m_fallen)
                             {
                                 if (UnityEngine.Random.Range(0f, 1f) < 0.15f)
@@ -430,7 +430,7 @@ public partial class GameManager : MonoBehaviour
                             }
                         }
                     }
-                    if (!canB)
+                    if (!hasbook)
                     {
                         issuccess++;
                     }

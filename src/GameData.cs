@@ -692,9 +692,9 @@ public class BattleUnit
 	/// Parameter names are crossed over: Attack goes to m_attack while MAttack goes to attack, and
 	/// likewise for Defense, Speed, Crit, CritDemage and Dodge.
 	/// </summary>
-	public BattleUnit(string Name, string Kind,string Rarity, int Level, double  MHp, double hp, double MMp, double mp, double Attack, double MAttack,
-        double Defense, double MDefense, double Speed, double MSpeed, double Crit, double MCrit, double CritDemage, double MCritDemage,
-        double Dodge, double MDodge, int YiShu, int DuShu, int QuanZhang, int DaoJian, int GunBang, int AnQi, int NeiGong,
+	public BattleUnit(string Name, string Kind,string Rarity, int Level, double  MHp, double hp, double MMp, double mp, double MAttack, double Attack,
+        double MDefense, double Defense, double MSpeed, double Speed, double MCrit, double Crit, double MCritDemage, double CritDemage,
+        double MDodge, double Dodge, int YiShu, int DuShu, int QuanZhang, int DaoJian, int GunBang, int AnQi, int NeiGong,
         List<string> Equip, List<BattleSkill> Book, List<BattleSkill> Skill, List<BattleItem> Item, List<BattleBuff> Buff, int Good, int Fame)
     {
         m_name = Name;
@@ -708,18 +708,18 @@ public class BattleUnit
         // The same ordering applies for m_mp and Mp.
         m_mp = MMp;
         this.Mp = mp;
-        m_attack = Attack;
-        this.attack = MAttack;
-        m_defense = Defense;
-        this.defense = MDefense;
-        m_speed = Speed;
-        this.speed = MSpeed;
-        m_crit = Crit;
-        this.crit = MCrit;
-        m_critdemage = CritDemage;
-        this.critdemage = MCritDemage;
-        m_dodge = Dodge;
-        this.dodge = MDodge;
+        m_attack = MAttack;
+        this.attack = Attack;
+        m_defense = MDefense;
+        this.defense = Defense;
+        m_speed = MSpeed;
+        this.speed = Speed;
+        m_crit = MCrit;
+        this.crit = Crit;
+        m_critdemage = MCritDemage;
+        this.critdemage = CritDemage;
+        m_dodge = MDodge;
+        this.dodge = Dodge;
         m_yishu = YiShu;
 		m_dushu = DuShu;
 		m_quanzhang = QuanZhang;
