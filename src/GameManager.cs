@@ -121,7 +121,7 @@ public partial class GameManager : MonoBehaviour
     #endregion
 
     private static Dictionary<string, int> battleitemcases;
-    private static Dictionary<string, int> aqo;
+    private static Dictionary<string, int> extradialogcases;
 
     #region 字库
 

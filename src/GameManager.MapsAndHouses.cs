@@ -57,28 +57,28 @@ public partial class GameManager : MonoBehaviour
                 }
                 for (int j = 0; j < saveData.Map[i].Content.Count; j++)
                 {
-                    GameObject obj2 = (GameObject)Resources.Load("Place", typeof(GameObject));
-                    GameObject Obj = Instantiate(obj2, SceneContent.transform);
+                    GameObject prefab = (GameObject)Resources.Load("Place", typeof(GameObject));
+                    GameObject place = Instantiate(prefab, SceneContent.transform);
                     // The object name keeps the raw content string, because later handlers look it
-                    // up with WhatMap(Obj.name); only the label text below is replaced.
-                    Obj.name = "" + saveData.Map[i].Content[j];
+                    // up with WhatMap(place.name); only the label text below is replaced.
+                    place.name = "" + saveData.Map[i].Content[j];
                     // These three entries show a different label, but their object names and
                     // lookups still use the stored names.
                     if (saveData.Map[i].Content[j] == "赌场")
                     {
-                        Obj.transform.GetChild(0).GetComponent<Text>().text = "罪恶深渊";
+                        place.transform.GetChild(0).GetComponent<Text>().text = "罪恶深渊";
                     }
                     else if (saveData.Map[i].Content[j] == "赌场老板")
                     {
-                        Obj.transform.GetChild(0).GetComponent<Text>().text = "罪恶深渊老板";
+                        place.transform.GetChild(0).GetComponent<Text>().text = "罪恶深渊老板";
                     }
                     else if (saveData.Map[i].Content[j] == "赌徒")
                     {
-                        Obj.transform.GetChild(0).GetComponent<Text>().text = "深陷罪恶的人";
+                        place.transform.GetChild(0).GetComponent<Text>().text = "深陷罪恶的人";
                     }
                     else
                     {
-                        Obj.transform.GetChild(0).GetComponent<Text>().text = saveData.Map[i].Content[j];
+                        place.transform.GetChild(0).GetComponent<Text>().text = saveData.Map[i].Content[j];
                     }
                     // The kind comes from the map entry whose name matches this content string. A
                     // content name with no Map entry of its own depends on whatever WhatMap
@@ -87,30 +87,30 @@ public partial class GameManager : MonoBehaviour
                     {
 
                         GameObject obj = (GameObject)Resources.Load("Btn", typeof(GameObject));
-                        GameObject ComeIn = Instantiate(obj, Obj.transform.GetChild(1));
+                        GameObject ComeIn = Instantiate(obj, place.transform.GetChild(1));
                         ComeIn.transform.GetChild(0).GetComponent<Text>().text = "进入";
-                        // Obj is declared inside the loop body, so each lambda captures its own
+                        // place is declared inside the loop body, so each lambda captures its own
                         // entry object rather than the last one.
                         ComeIn.GetComponent<Button>().onClick.AddListener(() =>
                         {
-                            SwitchMap(Obj.gameObject);
+                            SwitchMap(place.gameObject);
                         });
                     }
                     else if (saveData.Map[WhatMap(saveData.Map[i].Content[j])].Kind == "人物")
                     {
 
                         GameObject obj = (GameObject)Resources.Load("Btn", typeof(GameObject));
-                        GameObject Look = Instantiate(obj, Obj.transform.GetChild(1));
+                        GameObject Look = Instantiate(obj, place.transform.GetChild(1));
                         Look.transform.GetChild(0).GetComponent<Text>().text = "查看";
                         Look.GetComponent<Button>().onClick.AddListener(() =>
                         {
-                            NpcDescription(Obj.gameObject);
+                            NpcDescription(place.gameObject);
                         });
-                        GameObject work = Instantiate(obj, Obj.transform.GetChild(1));
+                        GameObject work = Instantiate(obj, place.transform.GetChild(1));
                         work.transform.GetChild(0).GetComponent<Text>().text = "互动";
                         work.GetComponent<Button>().onClick.AddListener(() =>
                         {
-                            NpcInterect(Obj.gameObject);
+                            NpcInterect(place.gameObject);
                         });
                     }
                 }
@@ -333,15 +333,15 @@ public partial class GameManager : MonoBehaviour
                 List<BattleItem> item = new List<BattleItem>();
                 item.Add(new BattleItem("瘪瘪的钱包", UnityEngine.Random.Range(2, 5)));
 
-                // a2 is 0 to 5, and Random.Range with int bounds excludes the maximum; a3 is 1 to
-                // 6. With a3 = 3, Hp is 3000±300, attack is 600±60, level is 15, and each skill
+                // rarityindex is 0 to 5, and Random.Range with int bounds excludes the maximum; tier
+                // is 1 to 6. With tier = 3, Hp is 3000±300, attack is 600±60, level is 15, and each skill
                 // value is 35.
-                int a2 = UnityEngine.Random.Range(0, 6);
-                int a3 = a2 + 1;
+                int rarityindex = UnityEngine.Random.Range(0, 6);
+                int tier = rarityindex + 1;
                 
-                // The Hp and Mp offsets also use the exclusive upper bound, so with a3 = 1 Hp
+                // The Hp and Mp offsets also use the exclusive upper bound, so with tier = 1 Hp
                 // falls in 900 to 1099.
-                saveData.Npc.Add(new Npc(a + "总管", "寻常人士", Rarity[a2], 5 * a3, 1000 * a3 + UnityEngine.Random.Range(-100 * a3, 100 * a3), 1000 * a3 + UnityEngine.Random.Range(-100 * a3, 100 * a3), 200 * a3 + UnityEngine.Random.Range(-20 * a3, 20 * a3), 200 * a3 + UnityEngine.Random.Range(-20 * a3, 20 * a3), 10 * a3 + UnityEngine.Random.Range(0, a3), 0.01, 1.25, 0.01, 25 + 5 * a2, 25 + 5 * a2, 25 + 5 * a2, 25 + 5 * a2, 25 + 5 * a2, 25 + 5 * a2, 25 + 5 * a2, 0, 0, 0, All1, book, skill, item));
+                saveData.Npc.Add(new Npc(a + "总管", "寻常人士", Rarity[rarityindex], 5 * tier, 1000 * tier + UnityEngine.Random.Range(-100 * tier, 100 * tier), 1000 * tier + UnityEngine.Random.Range(-100 * tier, 100 * tier), 200 * tier + UnityEngine.Random.Range(-20 * tier, 20 * tier), 200 * tier + UnityEngine.Random.Range(-20 * tier, 20 * tier), 10 * tier + UnityEngine.Random.Range(0, tier), 0.01, 1.25, 0.01, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 25 + 5 * rarityindex, 0, 0, 0, All1, book, skill, item));
                 saveData.Map.Add(new Map(a + "总管", "人物", All1));
                 All.Add(a + "总管");
                 saveData.Map.Add(new Map(a, "地点", All));

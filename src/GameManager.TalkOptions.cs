@@ -106,17 +106,17 @@ public partial class GameManager : MonoBehaviour
 		this.GiveTalk("书架", "偷书");
 		this.GiveTalk("江湖中人", "最近江湖上有什么传闻吗");
 
-		bool flag = false;
+		bool hasbook = false;
 		// Scans the whole book list. Having any entry with this name hides the statue's option, so
 		// the statue stops offering it once its manual has been obtained.
 		for (int i = 0; i < this.saveData.Book.Count; i++)
 		{
 			if (this.saveData.Book[i].Name == "凌波微步心法")
 			{
-				flag = true;
+				hasbook = true;
 			}
 		}
-		if (!flag)
+		if (!hasbook)
 		{
 			this.GiveTalk("雕像", "额外0");
 		}
@@ -148,16 +148,16 @@ public partial class GameManager : MonoBehaviour
 	{
 		// int.Parse throws if the text after removing "额外" is not a plain integer, so only keys of
 		// the form "额外N" may reach this method, e.g. "额外2" gives 2.
-		int num = int.Parse(a.Replace("额外", string.Empty));
+		int option = int.Parse(a.Replace("额外", string.Empty));
 		string name = this.saveData.Npc[this.npcname].Name;
 		if (name != null)
 		{
-			Dictionary<string, int> dictionary = GameManager.aqo;
+			Dictionary<string, int> dictionary = GameManager.extradialogcases;
 			if (dictionary == null)
 			{
 				// The name-to-case table is built on first use and cached in the static field, so
 				// every later call reuses the same instance.
-				dictionary = (GameManager.aqo = new Dictionary<string, int>(14)
+				dictionary = (GameManager.extradialogcases = new Dictionary<string, int>(14)
 				{
 					{
 						"李游乐",
@@ -217,15 +217,15 @@ public partial class GameManager : MonoBehaviour
 					}
 				});
 			}
-			int num2;
+			int villager;
 			// A villager missing from the table, or an index with no case below, returns the key
 			// unchanged, so the raw "额外N" text is what the player sees.
-			if (dictionary.TryGetValue(name, out num2))
+			if (dictionary.TryGetValue(name, out villager))
 			{
-				switch (num2)
+				switch (villager)
 				{
 				case 0:
-					if (num == 0)
+					if (option == 0)
 					{
 						// For this villager index 0 yields an empty option text rather than the
 						// key.
@@ -233,19 +233,19 @@ public partial class GameManager : MonoBehaviour
 					}
 					break;
 				case 1:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "小渔，你知道钓鱼有什么技巧吗？";
 					}
-					else if (num == 1)
+					else if (option == 1)
 					{
 						a = "小渔，你在想什么呢？";
 					}
-					else if (num == 2)
+					else if (option == 2)
 					{
 						a = "李兄最近好像很郁闷，发生了什么？";
 					}
-					else if (num == 3)
+					else if (option == 3)
 					{
 						// Index 3 is handled here, but TalkDetail only offers indices 0 to 2 for
 						// this villager.
@@ -253,73 +253,73 @@ public partial class GameManager : MonoBehaviour
 					}
 					break;
 				case 2:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "你能和我说下这个世界的情况吗？";
 					}
 					break;
 				case 3:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "医生，我要上哪去采药呢？";
 					}
 					break;
 				case 4:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "你能和我讲讲市场的情况吗？";
 					}
 					break;
 				case 5:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "老板，我刚来此地，还不太熟悉规则，你能讲讲嘛？";
 					}
 					break;
 				case 6:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "你们这不是烟花之地吗？怎么还能让人挂起机来了。";
 					}
 					break;
 				case 7:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "这公告栏主要有何用呢？";
 					}
 					break;
 				case 8:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "一个蒲团放在雕像前（os：不是吧，又是这老套路……）";
 					}
 					break;
 				case 9:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "听说你有很多秘籍？";
 					}
 					break;
 				case 10:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "你能和我讲讲擂台的规则吗？";
 					}
 					break;
 				case 11:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "嘿，叫你呢，我有些话要和你说……";
 					}
 					break;
 				case 12:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "这位大哥，你好像有点面熟哦……";
 					}
 					break;
 				case 13:
-					if (num == 0)
+					if (option == 0)
 					{
 						a = "听说你这里能兑换高级装备？";
 					}

@@ -616,20 +616,20 @@ public partial class GameManager : MonoBehaviour
 
     void CreateDialog(string a)
     {
-        GameObject okk = (GameObject)Resources.Load("Dialogue", typeof(GameObject));
-        GameObject thenow0 = Instantiate(okk, PanelDialogue.transform.GetChild(1).GetChild(0));
+        GameObject prefab = (GameObject)Resources.Load("Dialogue", typeof(GameObject));
+        GameObject option = Instantiate(prefab, PanelDialogue.transform.GetChild(1).GetChild(0));
         // The object name keeps the raw option string, and WhatDialog matches on it. Only the
         // displayed text below is rewritten by ExtraDialog and the red markup.
-        thenow0.name = a;
+        option.name = a;
         // "-1" and "-2" are the markers that WhatDialog checks. Quest options created by the other
         // overload use step numbers of 0 or more instead, so the markers cannot collide with them.
         if (a == "闲聊" || a.Contains("额外"))
         {
-            thenow0.transform.GetChild(1).gameObject.name = "-1";
+            option.transform.GetChild(1).gameObject.name = "-1";
         }
         else
         {
-            thenow0.transform.GetChild(1).gameObject.name = "-2";
+            option.transform.GetChild(1).gameObject.name = "-2";
         }
         if (a.Contains("额外"))
         {
@@ -650,8 +650,8 @@ public partial class GameManager : MonoBehaviour
             }
         }
         #endregion
-        thenow0.transform.GetChild(0).GetComponent<Text>().text = a;
-        thenow0.GetComponent<Button>().onClick.AddListener(delegate { WhatDialog(thenow0); });
+        option.transform.GetChild(0).GetComponent<Text>().text = a;
+        option.GetComponent<Button>().onClick.AddListener(delegate { WhatDialog(option); });
     }
 
     /// <summary>
@@ -662,10 +662,10 @@ public partial class GameManager : MonoBehaviour
     {
         if (saveData.Npc[npcname].Name == a)
         {
-            GameObject okk = (GameObject)Resources.Load("Dialogue", typeof(GameObject));
-            GameObject thenow0 = Instantiate(okk, PanelDialogue.transform.GetChild(1).GetChild(0));
-            thenow0.name = string.Empty + s;
-            thenow0.transform.GetChild(1).gameObject.name = string.Empty + x;
+            GameObject prefab = (GameObject)Resources.Load("Dialogue", typeof(GameObject));
+            GameObject option = Instantiate(prefab, PanelDialogue.transform.GetChild(1).GetChild(0));
+            option.name = string.Empty + s;
+            option.transform.GetChild(1).gameObject.name = string.Empty + x;
             if (b != null)
             {
                 // The short keys "帮忙", "人手" and "干活" expand to stock lines. Any other text is
@@ -683,8 +683,8 @@ public partial class GameManager : MonoBehaviour
                         break;
                 }
             }
-            thenow0.transform.GetChild(0).GetComponent<Text>().text = b;
-            thenow0.GetComponent<Button>().onClick.AddListener(delegate { WhatDialog(thenow0); });
+            option.transform.GetChild(0).GetComponent<Text>().text = b;
+            option.GetComponent<Button>().onClick.AddListener(delegate { WhatDialog(option); });
         }
     }
 
@@ -717,7 +717,7 @@ public partial class GameManager : MonoBehaviour
                 else
                 {
                     // Chat sends the option name followed by the NPC name, for example "闲聊" + NPC
-                    // name. An extra line sends its untranslated option name, because thenow0.name
+                    // name. An extra line sends its untranslated option name, because option.name
                     // was set before ExtraDialog changed the text.
                     Fungus.Flowchart.BroadcastFungusMessage(a.name + saveData.Npc[npcname].Name);
                 }

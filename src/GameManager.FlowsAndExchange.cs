@@ -885,7 +885,7 @@ public partial class GameManager : MonoBehaviour
             for (int i = 0; i < gameData.Equip.Count; i++)
             {
                 int needpoint = 0;
-                bool flag = false;
+                bool offered = false;
                 if (gameData.Equip[i].Kind == "武器")
                 {
                     // Weapons above level 60 cost (Level - 60) * 30 points, for example level 70
@@ -893,7 +893,7 @@ public partial class GameManager : MonoBehaviour
                     // level 60 costs 150. Gear at or below these levels is not offered.
                     if (gameData.Equip[i].Level > 60)
                     {
-                        flag = true;
+                        offered = true;
                         needpoint = (gameData.Equip[i].Level - 60) * 30;
                     }
                 }
@@ -901,11 +901,11 @@ public partial class GameManager : MonoBehaviour
                 {
                     if (gameData.Equip[i].Level > 50)
                     {
-                        flag = true;
+                        offered = true;
                         needpoint = (gameData.Equip[i].Level - 50) * 15;
                     }
                 }
-                if (flag)
+                if (offered)
                 {
                     //实例化可兑换武器
                     GameObject a = (GameObject)Resources.Load("DuiHuan", typeof(GameObject));
