@@ -74,7 +74,7 @@ public partial class GameManager : MonoBehaviour {
 
             int _rd = _npcs[UnityEngine.Random.Range(0, _npcs.Count)];
  
-            List<int> machs = new List<int>();
+            List<int> matches = new List<int>();
             // A skill qualifies only if the MP value at the middle of its Mp array costs no more
             // than half the opponent's MP.
             for (int j = 0; j < list.Length; j++){
@@ -87,30 +87,30 @@ public partial class GameManager : MonoBehaviour {
                     {
                         if (gameData.Skill[WhatSkill(list[j])].Mp[2] >= _mp / 10f)
                         {
-                            machs.Add(WhatSkill(list[j]));
+                            matches.Add(WhatSkill(list[j]));
                         }
                     }
                     else
                     {
-                        machs.Add(WhatSkill(list[j]));
+                        matches.Add(WhatSkill(list[j]));
                     }
                 }
 
             }
 
             // A skill is given when one or more qualify.
-            if(machs.Count > 0)
+            if(matches.Count > 0)
             {
-                int rd = UnityEngine.Random.Range(0, machs.Count);
+                int rd = UnityEngine.Random.Range(0, matches.Count);
                 // Opponents below 6000 MP get the skill at half of its Needuse length. Stronger
                 // ones get the full length.
                 if(_mp < 6000)
                 {
-                    proskill.Add(new BattleSkill(gameData.Skill[machs[rd]].Name, gameData.Skill[machs[rd]].Needuse.Length/2));
+                    proskill.Add(new BattleSkill(gameData.Skill[matches[rd]].Name, gameData.Skill[matches[rd]].Needuse.Length/2));
                 }
                 else
                 {
-                    proskill.Add(new BattleSkill(gameData.Skill[machs[rd]].Name, gameData.Skill[machs[rd]].Needuse.Length));
+                    proskill.Add(new BattleSkill(gameData.Skill[matches[rd]].Name, gameData.Skill[matches[rd]].Needuse.Length));
                 }
                 print(proskill[0].Name + proskill[0].Level);
             }
@@ -148,28 +148,28 @@ public partial class GameManager : MonoBehaviour {
 
         for(int i = 0; i < saveData.Guajis.Count; i++)
         {
-            GameObject _g = (GameObject)Resources.Load("Guaji", typeof(GameObject));
-            GameObject _o = Instantiate(_g, PanelGuaji.transform.GetChild(1).GetChild(0));
-            _o.name = string.Empty + i;
-            _o.transform.GetChild(0).GetComponent<Text>().text = "挂机：" + saveData.Guajis[i].Name;
-            _o.transform.GetChild(1).GetComponent<Text>().text = "可得经验：" + saveData.Guajis[i].Exp;
-            _o.transform.GetChild(2).GetComponent<Text>().text = "开始时间：" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", saveData.Guajis[i].Starttime);
-            _o.transform.GetChild(3).GetComponent<Text>().text = "完成时间：" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", saveData.Guajis[i].Endtime);
-            _o.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(delegate { GuajiAccelerate(_o.gameObject); });
-            _o.transform.GetChild(5).GetComponent<Button>().onClick.AddListener(delegate { GuajiComplete(_o.gameObject); });
-            _o.transform.GetChild(6).GetComponent<Button>().onClick.AddListener(delegate { GuajiReward(_o.gameObject); });
-            _o.transform.GetChild(7).GetComponent<Button>().onClick.AddListener(delegate { GuajiCancel(_o.gameObject); });
+            GameObject prefab = (GameObject)Resources.Load("Guaji", typeof(GameObject));
+            GameObject card = Instantiate(prefab, PanelGuaji.transform.GetChild(1).GetChild(0));
+            card.name = string.Empty + i;
+            card.transform.GetChild(0).GetComponent<Text>().text = "挂机：" + saveData.Guajis[i].Name;
+            card.transform.GetChild(1).GetComponent<Text>().text = "可得经验：" + saveData.Guajis[i].Exp;
+            card.transform.GetChild(2).GetComponent<Text>().text = "开始时间：" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", saveData.Guajis[i].Starttime);
+            card.transform.GetChild(3).GetComponent<Text>().text = "完成时间：" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", saveData.Guajis[i].Endtime);
+            card.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(delegate { GuajiAccelerate(card.gameObject); });
+            card.transform.GetChild(5).GetComponent<Button>().onClick.AddListener(delegate { GuajiComplete(card.gameObject); });
+            card.transform.GetChild(6).GetComponent<Button>().onClick.AddListener(delegate { GuajiReward(card.gameObject); });
+            card.transform.GetChild(7).GetComponent<Button>().onClick.AddListener(delegate { GuajiCancel(card.gameObject); });
         }
 
         // Appends one extra card whose only active button starts a new training. Its name is "0"
         // but it calls none of the index-based handlers.
         for(int i = 0; i < 1; i++)
         {
-            GameObject _g = (GameObject)Resources.Load("Guaji", typeof(GameObject));
-            GameObject _o = Instantiate(_g, PanelGuaji.transform.GetChild(1).GetChild(0));
-            _o.name = string.Empty + i;
-            _o.transform.GetChild(8).gameObject.SetActive(true);
-            _o.transform.GetChild(8).GetComponent<Button>().onClick.AddListener(delegate { GuajiStart(); });
+            GameObject prefab = (GameObject)Resources.Load("Guaji", typeof(GameObject));
+            GameObject card = Instantiate(prefab, PanelGuaji.transform.GetChild(1).GetChild(0));
+            card.name = string.Empty + i;
+            card.transform.GetChild(8).gameObject.SetActive(true);
+            card.transform.GetChild(8).GetComponent<Button>().onClick.AddListener(delegate { GuajiStart(); });
         }
     }
     /// <summary>
@@ -191,11 +191,11 @@ public partial class GameManager : MonoBehaviour {
     /// Experience is paid only after Endtime. Removing the entry shifts the later indices, so the
     /// list is rebuilt right after to rename the cards.
     /// </summary>
-    private void GuajiReward(GameObject _g)//挂机完成
+    private void GuajiReward(GameObject card)//挂机完成
     {
-        if (saveData.Guajis[int.Parse(_g.name)].Endtime <= DateTime.Now) { 
-            AddExp(saveData.Guajis[int.Parse(_g.name)].Exp);
-            saveData.Guajis.RemoveAt(int.Parse(_g.name));
+        if (saveData.Guajis[int.Parse(card.name)].Endtime <= DateTime.Now) { 
+            AddExp(saveData.Guajis[int.Parse(card.name)].Exp);
+            saveData.Guajis.RemoveAt(int.Parse(card.name));
             GuajiOpen();
         }
         else
@@ -207,9 +207,9 @@ public partial class GameManager : MonoBehaviour {
     /// Stores the index until the confirm dialog is answered. GuajiCancelConfim removes that entry
     /// and returns nothing to the player.
     /// </summary>
-    private void GuajiCancel(GameObject _g)
+    private void GuajiCancel(GameObject card)
     {
-        guajiindex = int.Parse(_g.name);
+        guajiindex = int.Parse(card.name);
         PanelGuaji.transform.GetChild(4).gameObject.SetActive(true);
     }
     public void GuajiCancelConfim()
@@ -222,14 +222,13 @@ public partial class GameManager : MonoBehaviour {
     /// The one-hour step is skipped only when Endtime is within an hour of the earliest date, where
     /// it can't go back an hour. The card is still used up in that case.
     /// </summary>
-    private void GuajiAccelerate(GameObject _g)//挂机进度+1h
+    private void GuajiAccelerate(GameObject card)//挂机进度+1h
     {
         if (ItemNum("挂机加速卡") > 0)
         {
-            if (saveData.Guajis[int.Parse(_g.name)].Endtime >= DateTime.MinValue.AddHours(1))
+            if (saveData.Guajis[int.Parse(card.name)].Endtime >= DateTime.MinValue.AddHours(1))
             {
-                DateTime _d =saveData.Guajis[int.Parse(_g.name)].Endtime.AddHours(-1);
-                saveData.Guajis[int.Parse(_g.name)].Endtime = _d;
+                saveData.Guajis[int.Parse(card.name)].Endtime = saveData.Guajis[int.Parse(card.name)].Endtime.AddHours(-1);
             }
             AddItem("挂机加速卡", -1);
             GuajiOpen();
@@ -242,11 +241,11 @@ public partial class GameManager : MonoBehaviour {
     /// <summary>
     /// Moving Endtime to now lets GuajiReward pay out on the next click.
     /// </summary>
-    private void GuajiComplete(GameObject _g)//挂机立即完成
+    private void GuajiComplete(GameObject card)//挂机立即完成
     {
         if (ItemNum("挂机完成卡") > 0)
         {
-            saveData.Guajis[int.Parse(_g.name)].Endtime = DateTime.Now;
+            saveData.Guajis[int.Parse(card.name)].Endtime = DateTime.Now;
             AddItem("挂机完成卡", -1);
             GuajiOpen();
         }
@@ -271,21 +270,21 @@ public partial class GameManager : MonoBehaviour {
         {
             if (saveData.Item[i].Name.Contains("挂机卡") && saveData.Item[i].Num > 0)
             {
-                GameObject _g = (GameObject)Resources.Load("GuajiCard", typeof(GameObject));
-                GameObject _o = Instantiate(_g, PanelGuaji.transform.GetChild(3).GetChild(1).GetChild(0));
-                _o.name = saveData.Item[i].Name;
-                _o.transform.GetChild(0).GetComponent<Text>().text = ciname(saveData.Item[i].Name) + "：" + saveData.Item[i].Num;
-                _o.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(delegate { GuajiConfim(_o); });
+                GameObject prefab = (GameObject)Resources.Load("GuajiCard", typeof(GameObject));
+                GameObject card = Instantiate(prefab, PanelGuaji.transform.GetChild(3).GetChild(1).GetChild(0));
+                card.name = saveData.Item[i].Name;
+                card.transform.GetChild(0).GetComponent<Text>().text = ciname(saveData.Item[i].Name) + "：" + saveData.Item[i].Num;
+                card.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(delegate { GuajiConfim(card); });
             }
         }
     }
-    public void GuajiConfim(GameObject _o)
+    public void GuajiConfim(GameObject card)
     {
         // At most 10 trainings can run at once.
         if (saveData.Guajis.Count < 10)
         {
             int hour = 0;
-            string str = _o.name;
+            string str = card.name;
             // The experience amount is read from the item's Effect text after stripping a fixed
             // prefix. If the text differs from that prefix, int.Parse throws.
             hour = int.Parse(gameData.Item[WhatItem(str)].Effect.Replace("可进行6小时的挂机，获得经验", string.Empty));
@@ -402,7 +401,7 @@ public partial class GameManager : MonoBehaviour {
         {
             AddItem(makekind, -makelevel);
             OnProcess("打造武器中", 2);
-            List<int> _s = new List<int>();
+            List<int> candidates = new List<int>();
             for(int i = 0; i < gameData.Equip.Count; i++)
             {
                 // Weapons in level range 5*tier through 5*(tier+1) are eligible. The bounds are
@@ -411,11 +410,11 @@ public partial class GameManager : MonoBehaviour {
                 if (gameData.Equip[i].Kind == "武器" && gameData.Equip[i].Name != "龙啸枪" && 
                     gameData.Equip[i].Level <= (MakeLevel.value+1)*5 && gameData.Equip[i].Level >= MakeLevel.value * 5)
                 {
-                    _s.Add(i);
+                    candidates.Add(i);
                 }
             }
             // The material's rarity becomes the crafted item's rarity.
-            StartCoroutine(CreateEquipment(gameData.Equip[_s[UnityEngine.Random.Range(0, _s.Count)]].Name, gameData.Item[WhatItem(makekind)].Rarity, 2));
+            StartCoroutine(CreateEquipment(gameData.Equip[candidates[UnityEngine.Random.Range(0, candidates.Count)]].Name, gameData.Item[WhatItem(makekind)].Rarity, 2));
         }
         else
         {
@@ -428,7 +427,7 @@ public partial class GameManager : MonoBehaviour {
         {
             AddItem(makekind, -makelevel);
             OnProcess("打造装备中", 2);
-            List<int> _s = new List<int>();
+            List<int> candidates = new List<int>();
             for (int i = 0; i < gameData.Equip.Count; i++)
             {
                 // The equipment pool covers every Kind except weapons, using the same 5-level band
@@ -436,10 +435,10 @@ public partial class GameManager : MonoBehaviour {
                 if (gameData.Equip[i].Kind!="武器" && 
                     gameData.Equip[i].Level <= (MakeLevel1.value+1)*5 && gameData.Equip[i].Level >= MakeLevel1.value * 5)
                 {
-                    _s.Add(i);
+                    candidates.Add(i);
                 }
             }
-            StartCoroutine(CreateEquipment(gameData.Equip[_s[UnityEngine.Random.Range(0, _s.Count)]].Name, gameData.Item[WhatItem(makekind)].Rarity, 2));
+            StartCoroutine(CreateEquipment(gameData.Equip[candidates[UnityEngine.Random.Range(0, candidates.Count)]].Name, gameData.Item[WhatItem(makekind)].Rarity, 2));
         }
         else
         {

@@ -194,7 +194,7 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
-    #region Hearb Enchantment
+    #region Herb Enchantment
 
     private void HerbOpenCard()
     {
@@ -242,14 +242,14 @@ public partial class GameManager : MonoBehaviour
         }
         // Each value appears exactly twice. The value is both the pair id and the index into
         // cardsimage, so cardsimage needs at least six entries.
-        int[] array = new int[] { 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5 };
-        array = ShuffleArray(array);
-        for (int j = 0; j < array.Length; j++)
+        int[] faces = new int[] { 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5 };
+        faces = ShuffleArray(faces);
+        for (int j = 0; j < faces.Length; j++)
         {
             GameObject cardObject = HerbCardBack;
             GameObject card = Instantiate(cardObject, HerbCard.transform.GetChild(1));
             // The card's name holds its pair id. HerbShowCard matches cards by comparing names.
-            card.name = string.Empty + array[j];
+            card.name = string.Empty + faces[j];
             card.transform.GetChild(0).GetComponent<Image>().sprite = cardsimage[int.Parse(card.name)];
             card.transform.GetChild(0).gameObject.SetActive(false);
             // card is declared inside the loop body, so each listener captures its own card.
@@ -629,17 +629,17 @@ public partial class GameManager : MonoBehaviour
         for (int j = 0; j < saveData.Qiandaotimes; j++)
         {
             GameObject btnObject = (GameObject)Resources.Load("Btn", typeof(GameObject));
-            GameObject qdt = Instantiate(btnObject, PanelQianDao.transform);
-            qdt.name = string.Empty + j;
-            qdt.GetComponent<Image>().sprite = (Sprite)Resources.Load("7Open", typeof(Sprite));
-            qdt.transform.GetChild(0).GetComponent<Text>().text = "已领取";
+            GameObject day = Instantiate(btnObject, PanelQianDao.transform);
+            day.name = string.Empty + j;
+            day.GetComponent<Image>().sprite = (Sprite)Resources.Load("7Open", typeof(Sprite));
+            day.transform.GetChild(0).GetComponent<Text>().text = "已领取";
         }
         for (int i = saveData.Qiandaotimes; i < 7; i++)
         {
             GameObject btnObject = (GameObject)Resources.Load("Btn", typeof(GameObject));
-            GameObject qdt = Instantiate(btnObject, PanelQianDao.transform);
-            qdt.name = string.Empty + i;
-            qdt.GetComponent<Image>().sprite = (Sprite)Resources.Load("7Close", typeof(Sprite));
+            GameObject day = Instantiate(btnObject, PanelQianDao.transform);
+            day.name = string.Empty + i;
+            day.GetComponent<Image>().sprite = (Sprite)Resources.Load("7Close", typeof(Sprite));
             string type = string.Empty;
             // These texts must match the amounts given in QianDaoReward for the same day.
             switch (i)
@@ -666,8 +666,8 @@ public partial class GameManager : MonoBehaviour
                     type = "金钱*10000，寻宝券*3，飞龙寨主挂机卡*4";
                     break;
             }
-            qdt.transform.GetChild(0).GetComponent<Text>().text = string.Empty + type;
-            qdt.GetComponent<Button>().onClick.AddListener(() => { QianDaoReceive(qdt.gameObject); });
+            day.transform.GetChild(0).GetComponent<Text>().text = string.Empty + type;
+            day.GetComponent<Button>().onClick.AddListener(() => { QianDaoReceive(day.gameObject); });
         }
     }
 

@@ -24,7 +24,7 @@ public partial class GameManager : MonoBehaviour {
     }
 
     public void EquipSellAll() {
-        int bianhao = 0;
+        int maxlevel = 0;
         string rarity = string.Empty;
         int addmoney = 0;
         // Dropdown positions 0 to 5 map to the rarity strings stored on equipment. Any other value
@@ -54,22 +54,22 @@ public partial class GameManager : MonoBehaviour {
         // every level up to 100. An option outside 0 to 5 leaves the cap at 0.
         switch (equipselllevel.value) {
             case 0:
-                bianhao = 100;
+                maxlevel = 100;
                 break;
             case 1:
-                bianhao = 10;
+                maxlevel = 10;
                 break;
             case 2:
-                bianhao = 20;
+                maxlevel = 20;
                 break;
             case 3:
-                bianhao = 30;
+                maxlevel = 30;
                 break;
             case 4:
-                bianhao = 40;
+                maxlevel = 40;
                 break;
             case 5:
-                bianhao = 50;
+                maxlevel = 50;
                 break;
         }
         // Bulk sell of unworn gear matching the chosen rarity with Level at or below the chosen
@@ -82,7 +82,7 @@ public partial class GameManager : MonoBehaviour {
                     outequip = false;
                 }
             }
-            if (outequip && saveData.Equip[a].Rarity == rarity && saveData.Equip[a].Level <= bianhao) {
+            if (outequip && saveData.Equip[a].Rarity == rarity && saveData.Equip[a].Level <= maxlevel) {
                 addmoney += saveData.Equip[a].Sellprice;
                 // Worn gear is skipped by the outequip test, so no entry of Character.Equip can
                 // equal a here; only indices above a need adjusting.

@@ -443,7 +443,7 @@ public partial class GameManager : MonoBehaviour
                 TmpNode.transform.GetChild(4).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate ()
                 {
                    XuanShangComplete(TmpNode.gameObject);
-                }); ;
+                });
                 TmpNode.transform.GetChild(3).gameObject.SetActive(false);
             }
             else if (saveData.Xuanshang[i].State == "未接受")
@@ -451,7 +451,7 @@ public partial class GameManager : MonoBehaviour
                 TmpNode.transform.GetChild(3).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate ()
                 {
                     XuanShangReceive(TmpNode.gameObject);
-                }); ;
+                });
                 TmpNode.transform.GetChild(4).gameObject.SetActive(false);
             }
             else
@@ -469,7 +469,7 @@ public partial class GameManager : MonoBehaviour
     }
     private void XuanShangComplete(GameObject tmp)
     {
-        // Kind stores the target kill count as a string, which is the der value chosen in
+        // Kind stores the target kill count as a string, which is the kills value chosen in
         // XuanShangNew. Step is the current progress.
         if (saveData.Xuanshang[int.Parse(tmp.name)].Step >= int.Parse(saveData.Xuanshang[int.Parse(tmp.name)].Kind))
         {
@@ -558,14 +558,14 @@ public partial class GameManager : MonoBehaviour
         {
             int pool = Random.Range(0, wait.Count);
             int which = wait[pool];
-            int der = Random.Range(5, 11);
+            int kills = Random.Range(5, 11);
             List<DepotGoods> reward = new List<DepotGoods>();
-            // Example for an NPC at level 20 with der 8: money is 21*15*8 = 2520 plus 0 to 4; fame
+            // Example for an NPC at level 20 with kills 8: money is 21*15*8 = 2520 plus 0 to 4; fame
             // is (int)(25/10*4 + 1 or 2) = 11 or 12; experience is 21*35*8 = 5880.
-            reward.Add(new DepotGoods(string.Empty, 3, (gameData.Npc[which].Level + 1) * 15 * der + Random.Range(0, 5)));
-            reward.Add(new DepotGoods(string.Empty, 4, (int)((gameData.Npc[which].Level + 5) / 10f * (der / 2f) + Random.Range(1, 3))));
-            reward.Add(new DepotGoods(string.Empty, 7, (gameData.Npc[which].Level + 1) * 35 * der));
-            saveData.Xuanshang.Add(new Mission(gameData.Npc[which].Name, string.Empty + der, "未接受", 0, none, reward));
+            reward.Add(new DepotGoods(string.Empty, 3, (gameData.Npc[which].Level + 1) * 15 * kills + Random.Range(0, 5)));
+            reward.Add(new DepotGoods(string.Empty, 4, (int)((gameData.Npc[which].Level + 5) / 10f * (kills / 2f) + Random.Range(1, 3))));
+            reward.Add(new DepotGoods(string.Empty, 7, (gameData.Npc[which].Level + 1) * 35 * kills));
+            saveData.Xuanshang.Add(new Mission(gameData.Npc[which].Name, string.Empty + kills, "未接受", 0, none, reward));
             // Chosen targets are removed so the bounties differ, but the last entry is never
             // removed. Once the pool is down to one, that target can repeat.
             if (wait.Count > 1)
@@ -694,10 +694,10 @@ public partial class GameManager : MonoBehaviour
 
             // The rarity odds are orange 4%, red 6%, purple 8%, cyan 10%, lime 27% and white 45%.
             // Every rarity list must be non-empty.
-            float hmm = Random.Range(0f, 1f);
+            float roll = Random.Range(0f, 1f);
             int Item = 0;
             int Num = 0;
-            if (hmm < 0.04f)
+            if (roll < 0.04f)
             {
                 Item = orange[Random.Range(0, orange.Count)];
                 if (Random.Range(0f, 1f) < 0.02f)
@@ -709,7 +709,7 @@ public partial class GameManager : MonoBehaviour
                     Num = 1;
                 }
             }
-            else if (hmm < 0.1f)
+            else if (roll < 0.1f)
             {
 
                 Item = red[Random.Range(0, red.Count)];
@@ -722,7 +722,7 @@ public partial class GameManager : MonoBehaviour
                     Num = 1;
                 }
             }
-            else if (hmm < 0.18f)
+            else if (roll < 0.18f)
             {
                 Item = purple[Random.Range(0, purple.Count)];
                 // Nested Random.Range calls skew counts toward 1. Unity returns min when max
@@ -730,12 +730,12 @@ public partial class GameManager : MonoBehaviour
                 // 2.
                 Num = Random.Range(1, Random.Range(1, Random.Range(1, 5)));
             }
-            else if (hmm < 0.28f)
+            else if (roll < 0.28f)
             {
                 Item = cyan[Random.Range(0, cyan.Count)];
                 Num = Random.Range(1, Random.Range(1, 4));
             }
-            else if (hmm < 0.55f)
+            else if (roll < 0.55f)
             {
                 Item = lime[Random.Range(0, lime.Count)];
                 Num = Random.Range(1, Random.Range(2, Random.Range(2, 6)));

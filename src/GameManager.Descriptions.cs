@@ -35,19 +35,19 @@ public partial class GameManager : MonoBehaviour
         }
         // Score is formatted to two decimals, e.g. 3.14159 shows as 3.14.
         PanelCompare.transform.GetChild(2).GetComponent<Text>().text+="\n\n评分："+string.Format("{0:f2}",saveData.Equip[int.Parse(slot.name)].Score);
-        // xb stays -1 when no worn equipment shares this Kind; with several matches the last one
+        // worn stays -1 when no worn equipment shares this Kind; with several matches the last one
         // in Character.Equip wins.
-        int xb=-1;
+        int worn=-1;
         for(int i=0;i<saveData.Character.Equip.Count;i++)
         {
             // Character.Equip holds indexes into saveData.Equip, not equipment objects, so each
             // entry is dereferenced through saveData.Equip.
             if(saveData.Equip[saveData.Character.Equip[i]].Kind==saveData.Equip[int.Parse(slot.name)].Kind)
             {
-                xb=saveData.Character.Equip[i];
+                worn=saveData.Character.Equip[i];
             }
         }
-        if(xb==-1)
+        if(worn==-1)
         {
             // With nothing comparable worn, the right-hand icon is hidden and the text shows a
             // large placeholder instead of stale data from an earlier comparison.
@@ -59,10 +59,10 @@ public partial class GameManager : MonoBehaviour
             // The icon is re-enabled here because the branch above may have hidden it on an
             // earlier call.
             PanelCompare.transform.GetChild(3).gameObject.SetActive(true);
-            PanelCompare.transform.GetChild(3).GetComponent<Image>().sprite=Resources.Load("Equip"+saveData.Equip[xb].Name,typeof(Sprite)) as Sprite;
-            PanelCompare.transform.GetChild(4).GetComponent<Text>().text=""+cename(xb)+"\n\n种类："+saveData.Equip[xb].Kind+"\n\n效果："+saveData.Equip[xb].Effect
-            +"\n\n等级："+saveData.Equip[xb].Level+"\n\n售卖价格："+saveData.Equip[xb].Sellprice;
-            if(saveData.Equip[xb].Limit.Count==0)
+            PanelCompare.transform.GetChild(3).GetComponent<Image>().sprite=Resources.Load("Equip"+saveData.Equip[worn].Name,typeof(Sprite)) as Sprite;
+            PanelCompare.transform.GetChild(4).GetComponent<Text>().text=""+cename(worn)+"\n\n种类："+saveData.Equip[worn].Kind+"\n\n效果："+saveData.Equip[worn].Effect
+            +"\n\n等级："+saveData.Equip[worn].Level+"\n\n售卖价格："+saveData.Equip[worn].Sellprice;
+            if(saveData.Equip[worn].Limit.Count==0)
             {
                 PanelCompare.transform.GetChild(4).GetComponent<Text>().text+="\n\n限制：无";
             }
@@ -70,7 +70,7 @@ public partial class GameManager : MonoBehaviour
             {
                 PanelCompare.transform.GetChild(4).GetComponent<Text>().text+="\n\n限制：";
             }
-            PanelCompare.transform.GetChild(4).GetComponent<Text>().text+="\n\n评分："+string.Format("{0:f2}",saveData.Equip[xb].Score);
+            PanelCompare.transform.GetChild(4).GetComponent<Text>().text+="\n\n评分："+string.Format("{0:f2}",saveData.Equip[worn].Score);
         }
 
     }
@@ -349,87 +349,87 @@ public partial class GameManager : MonoBehaviour
     {
         // Returns the index of the last entry whose Name matches, or -1 if none does; later
         // duplicates win.
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<gameData.Item.Count;t++)
         {
             if(targetName==gameData.Item[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatEquip(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<gameData.Equip.Count;t++)
         {
             if(targetName==gameData.Equip[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatBook(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<gameData.Book.Count;t++)
         {
             if(targetName==gameData.Book[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatSkill(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<gameData.Skill.Count;t++)
         {
             if(targetName==gameData.Skill[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatNpc(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<saveData.Npc.Count;t++)
         {
             if(targetName==saveData.Npc[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatMission(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<saveData.Mission.Count;t++)
         {
             if(targetName==saveData.Mission[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private int WhatMap(string targetName)
     {
-        int solut=-1;
+        int found=-1;
         for(int t=0;t<saveData.Map.Count;t++)
         {
             if(targetName==saveData.Map[t].Name)
             {
-                solut=t;
+                found=t;
             }
         }
-        return solut;
+        return found;
     }
     private string ciname(string itemName)
     {
