@@ -116,17 +116,17 @@ public class StoryPanel : MonoBehaviour
         UtilitiesHelper.DestroyTransChild(chooseTrans);
         foreach (var item in maps)
         {
-            Transform temp = UtilitiesHelper.CreateByPrefab(choosePrefab, chooseTrans).transform;
-            temp.GetComponentInChildren<Text>().text = item.Name;
+            Transform option = UtilitiesHelper.CreateByPrefab(choosePrefab, chooseTrans).transform;
+            option.GetComponentInChildren<Text>().text = item.Name;
             // Star runs from 0 to 3; stars from 3 down to Star+1 are switched on, so Star 1 lights
             // children "3" and "2".
             for (int i = 0; i < 3-item.Star; i++)
             {
-                temp.Find((3 - i).ToString()).GetChild(0).gameObject.SetActive(true);
+                option.Find((3 - i).ToString()).GetChild(0).gameObject.SetActive(true);
             }
             // Copied to a local so each button's lambda keeps its own level name.
             string name = item.Name;
-            temp.GetComponent<Button>().onClick.AddListener(() => EnterMap(name));
+            option.GetComponent<Button>().onClick.AddListener(() => EnterMap(name));
         }
         choosePanel.transform.Find("Load").gameObject.SetActive(false);
     }
@@ -222,14 +222,14 @@ public class StoryPanel : MonoBehaviour
             UtilitiesHelper.DestroyTransChild(chooseTrans);
             foreach (var item in maps)
             {
-                Transform temp = UtilitiesHelper.CreateByPrefab(choosePrefab, chooseTrans).transform;
-                temp.GetComponentInChildren<Text>().text = item.Name;
+                Transform option = UtilitiesHelper.CreateByPrefab(choosePrefab, chooseTrans).transform;
+                option.GetComponentInChildren<Text>().text = item.Name;
                 for (int i = 0; i < 3 - item.Star; i++)
                 {
-                    temp.Find((3 - i).ToString()).GetChild(0).gameObject.SetActive(true);
+                    option.Find((3 - i).ToString()).GetChild(0).gameObject.SetActive(true);
                 }
                 string name = item.Name;
-                temp.GetComponent<Button>().onClick.AddListener(() => EnterMap(name));
+                option.GetComponent<Button>().onClick.AddListener(() => EnterMap(name));
             }
             choosePanel.transform.Find("Load").gameObject.SetActive(false);
             mgr.InfoShow("导入脚本成功！");
@@ -328,7 +328,7 @@ public class StoryPanel : MonoBehaviour
         {
             MapContent content = GetNowMapGrid().Content[i];
             // Copied so each listener keeps its own index and not the final loop value.
-            int temp = i;
+            int index = i;
             npcs[i].gameObject.SetActive(true);
             npcs[i].GetComponentInChildren<Text>().text = content.Name;
             // Child 1 holds the talk button and child 2 the battle button; the battle button shows
@@ -338,10 +338,10 @@ public class StoryPanel : MonoBehaviour
             {
                 npcs[i].GetChild(2).gameObject.SetActive(true);
                 npcs[i].GetChild(2).GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-                npcs[i].GetChild(2).GetComponentInChildren<Button>().onClick.AddListener(() => ActionBattle(temp));
+                npcs[i].GetChild(2).GetComponentInChildren<Button>().onClick.AddListener(() => ActionBattle(index));
             }
             npcs[i].GetChild(1).GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-            npcs[i].GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(() => ActionTalk(temp));
+            npcs[i].GetChild(1).GetComponentInChildren<Button>().onClick.AddListener(() => ActionTalk(index));
         }
 
 
@@ -349,26 +349,26 @@ public class StoryPanel : MonoBehaviour
         nowGridText.text = "当前位置：" + GetNowGrid();
         // Nine cells around the player in row order, top row first (y+1), matching the order of
         // the grid buttons; index 4 is the player's own cell.
-        Vector2[] temp1 = new Vector2[9];
-        temp1[0] = new Vector2(nowPos.x - 1, nowPos.y + 1);
-        temp1[1] = new Vector2(nowPos.x , nowPos.y + 1);
-        temp1[2] = new Vector2(nowPos.x + 1, nowPos.y + 1);
-        temp1[3] = new Vector2(nowPos.x - 1, nowPos.y);
-        temp1[4] = new Vector2(nowPos.x , nowPos.y);
-        temp1[5] = new Vector2(nowPos.x + 1, nowPos.y);
-        temp1[6] = new Vector2(nowPos.x - 1, nowPos.y - 1);
-        temp1[7] = new Vector2(nowPos.x , nowPos.y - 1);
-        temp1[8] = new Vector2(nowPos.x + 1, nowPos.y - 1);
-        for (int i = 0; i < temp1.Length; i++)
+        Vector2[] cells = new Vector2[9];
+        cells[0] = new Vector2(nowPos.x - 1, nowPos.y + 1);
+        cells[1] = new Vector2(nowPos.x , nowPos.y + 1);
+        cells[2] = new Vector2(nowPos.x + 1, nowPos.y + 1);
+        cells[3] = new Vector2(nowPos.x - 1, nowPos.y);
+        cells[4] = new Vector2(nowPos.x , nowPos.y);
+        cells[5] = new Vector2(nowPos.x + 1, nowPos.y);
+        cells[6] = new Vector2(nowPos.x - 1, nowPos.y - 1);
+        cells[7] = new Vector2(nowPos.x , nowPos.y - 1);
+        cells[8] = new Vector2(nowPos.x + 1, nowPos.y - 1);
+        for (int i = 0; i < cells.Length; i++)
         {
-            Vector2 temp = temp1[i];
+            Vector2 cell = cells[i];
             bool isContainXY = false;
             foreach (var item in mapList)
             {
-                if (item.X == (int)temp.x && item.Y == (int)temp.y)
+                if (item.X == (int)cell.x && item.Y == (int)cell.y)
                 {
                     isContainXY = true;
-                    if (temp == nowPos)
+                    if (cell == nowPos)
                     {
                         mapGrids[i].transform.Find("Me").gameObject.SetActive(true);
                     }
@@ -378,7 +378,7 @@ public class StoryPanel : MonoBehaviour
                     }
                     mapGrids[i].GetComponentInChildren<Text>().text = item.Name;
                     mapGrids[i].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-                    mapGrids[i].GetComponentInChildren<Button>().onClick.AddListener(() => NextMapGrid(temp));
+                    mapGrids[i].GetComponentInChildren<Button>().onClick.AddListener(() => NextMapGrid(cell));
                 }
             }
             // Neighbours with no map cell are hidden.
@@ -395,13 +395,13 @@ public class StoryPanel : MonoBehaviour
             return;
         }
         // Only the four side neighbours are reachable; diagonals shown on the grid are refused.
-        Vector2[] temp1 = new Vector2[4];
-        temp1[0] = new Vector2(nowPos.x - 1, nowPos.y);
-        temp1[1] = new Vector2(nowPos.x + 1, nowPos.y);
-        temp1[2] = new Vector2(nowPos.x , nowPos.y + 1);
-        temp1[3] = new Vector2(nowPos.x , nowPos.y - 1);
+        Vector2[] sides = new Vector2[4];
+        sides[0] = new Vector2(nowPos.x - 1, nowPos.y);
+        sides[1] = new Vector2(nowPos.x + 1, nowPos.y);
+        sides[2] = new Vector2(nowPos.x , nowPos.y + 1);
+        sides[3] = new Vector2(nowPos.x , nowPos.y - 1);
         print(a.ToString());
-        if (!temp1.Contains(a))
+        if (!sides.Contains(a))
         {
             mgr.InfoShow("不可切换到该位置！");
             return;
@@ -424,9 +424,9 @@ public class StoryPanel : MonoBehaviour
 
     void UpdateMessage(string a)
     {
-        GameObject g = Instantiate(consolePrefab, contentTrans);
-        g.GetComponentInChildren<Text>().text= a;
-        g.SetActive(true);
+        GameObject line = Instantiate(consolePrefab, contentTrans);
+        line.GetComponentInChildren<Text>().text= a;
+        line.SetActive(true);
         //如果个数大于100
         if(contentTrans.childCount> MaxNum)
         {

@@ -5,10 +5,10 @@ public class TextAnim : MonoBehaviour
 {
     public float speed;
 
-    private float s;
-    private int i;
+    private float elapsed;
+    private int dotcount;
     private string text = string.Empty;
-    private string st = "·";
+    private string dots = "·";
 
     private void Update()
     {
@@ -17,21 +17,21 @@ public class TextAnim : MonoBehaviour
             // The label is cached once and cleared on hide, so dots always follow the original
             // text.
             if (text == string.Empty) text = transform.GetChild(1).GetComponent<Text>().text;
-            transform.GetChild(1).GetComponent<Text>().text = text + st;
-            s += Time.deltaTime;
+            transform.GetChild(1).GetComponent<Text>().text = text + dots;
+            elapsed += Time.deltaTime;
             // A dot is added every speed seconds. The first cycle reaches 6 dots, and later cycles
             // run 1 to 5.
-            if (s > speed)
+            if (elapsed > speed)
             {
-                if (i >= 5)
+                if (dotcount >= 5)
                 {
-                    st = string.Empty;
-                    i = 0;
+                    dots = string.Empty;
+                    dotcount = 0;
                 }
 
-                st += "·";
-                i++;
-                s = 0;
+                dots += "·";
+                dotcount++;
+                elapsed = 0;
             }
 
             // The bar gains one unit per second, so maxValue is the panel's lifetime in seconds.
@@ -40,10 +40,10 @@ public class TextAnim : MonoBehaviour
             if (transform.GetChild(2).GetComponent<Slider>().value >= transform.GetChild(2).GetComponent<Slider>().maxValue)
             {
                 gameObject.SetActive(false);
-                s = 0;
-                i = 0;
+                elapsed = 0;
+                dotcount = 0;
                 text = string.Empty;
-                st = "·";
+                dots = "·";
             }
         }
     }

@@ -51,10 +51,7 @@ public class UtilitiesHelper :MonoBehaviour
     //打乱数组顺序
     public static List<T> RandomList<T>(List<T> inputList ,int num=0)
     {
-        T[] array = new T[inputList.Count];
-        inputList.CopyTo(array);
-        List<T> originalList = new List<T>();
-        originalList.AddRange(array);
+        List<T> originalList = new List<T>(inputList);
         System.Random r = new System.Random();
         for (int i = 0; i < originalList.Count; i++)
         {
@@ -86,16 +83,16 @@ public class UtilitiesHelper :MonoBehaviour
         }
     }
 
-    public static void LoadIconByRe(string name,Image g)
+    public static void LoadIconByRe(string name,Image image)
     {
         // Falls back to the default icon when no sprite has that name.
         if(Resources.Load(name, typeof(Sprite))!=null)
         {
-            g.sprite = Instantiate((Sprite)Resources.Load(name, typeof(Sprite)));
+            image.sprite = Instantiate((Sprite)Resources.Load(name, typeof(Sprite)));
         }
         else
         {
-            g.sprite = Instantiate((Sprite)Resources.Load("Icons/AAADefault", typeof(Sprite)));
+            image.sprite = Instantiate((Sprite)Resources.Load("Icons/AAADefault", typeof(Sprite)));
         }
 
     }

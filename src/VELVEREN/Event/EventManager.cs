@@ -13,23 +13,23 @@ namespace VELVEREN.Event
         /// </summary>
         public static Dictionary<int, List<SFListenerSelector>> dicHandler = new Dictionary<int, List<SFListenerSelector>>();
 
-        public static void AddEventListener(int eventCode, SFListenerSelector listher)
+        public static void AddEventListener(int eventCode, SFListenerSelector listener)
         {
             List<SFListenerSelector> handlers = null;
             if (!dicHandler.ContainsKey(eventCode))
             {
                 // The same listener may be added twice and is then called twice.
-                handlers = new List<SFListenerSelector>() { listher };
+                handlers = new List<SFListenerSelector>() { listener };
                 dicHandler.Add(eventCode, handlers);
             }
             else
             {
                 handlers = dicHandler[eventCode];
-                handlers.Add(listher);
+                handlers.Add(listener);
             }
         }
 
-        public static void RemoveEventTypeListener(int eventCode, SFListenerSelector listher)
+        public static void RemoveEventTypeListener(int eventCode, SFListenerSelector listener)
         {
             if (!dicHandler.ContainsKey(eventCode))
             {
@@ -39,13 +39,13 @@ namespace VELVEREN.Event
             List<SFListenerSelector> handlers = dicHandler[eventCode];
 
             // When the given handler is the only one left the whole entry is dropped.
-            if (handlers.Count == 1 && handlers[0] == listher)
+            if (handlers.Count == 1 && handlers[0] == listener)
             {
                 dicHandler.Remove(eventCode);
             }
             else
             {
-                handlers.Remove(listher);
+                handlers.Remove(listener);
             }
         }
 
