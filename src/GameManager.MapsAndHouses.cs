@@ -245,9 +245,9 @@ public partial class GameManager : MonoBehaviour
     }
     public void MessageShow(string a)
     {
-        GameObject obj = (GameObject)Resources.Load("Message", typeof(GameObject));
-        GameObject OBJ = Instantiate(obj, GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform);
-        OBJ.GetComponent<Text>().text = a;
+        GameObject prefab = (GameObject)Resources.Load("Message", typeof(GameObject));
+        GameObject line = Instantiate(prefab, GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform);
+        line.GetComponent<Text>().text = a;
         // Keeps at most 20 log lines. Once the 21st is added, the oldest child is destroyed at the
         // end of the frame.
         if (GameObject.Find("Canvas/HomeScreen/PanelBasic/Message/Image/Content").transform.childCount > 20)
